@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+
+namespace UffTool.Elements
+{
+  public class CScaleVirtRealBoth : CScaleGenInt
+  {
+    String Info = String.Empty;
+    UInt32 int2ExtMul32 = 0, int2ExtDiv32 = 0, int2ExtMul16 = 0, int2ExtDiv16 = 0;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    protected override void FillData()
+    {
+      Int32 di = 0;
+      UInt32 hval = 0;
+      hval = (UInt32)Type;
+      hval |= ((UInt32)Size << 16);
+      Data[di++] = hval;
+      hval = 0;
+      hval |= ((UInt32)DispTypeUnit << 16);
+      Data[di++] = hval;
+      Data[di++] = int2ExtMul32;
+      Data[di++] = int2ExtDiv32;
+      Data[di++] = int2ExtMul16;
+      Data[di++] = int2ExtDiv16;
+      hval = ParAmount;
+      Data[di++] = hval;
+      UInt16[] data = Make16BitTblEven(ParIdx);
+      Int32 us = 0;
+      for (Int32 i0 = 0; i0 < data.Length / 2; i0++)
+      {
+        hval = data[us++];
+        hval |= ((UInt32)data[us++] << 16);
+        Data[di++] = hval;
+      }
+      FillInfo();
+    }
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public override void DeSerialize(BinaryReader r)
+    {
+      r.ReadUInt16();
+      DispTypeUnit = r.ReadUInt16();
+      int2ExtMul32 = r.ReadUInt32();
+      int2ExtDiv32 = r.ReadUInt32();
+      int2ExtMul16 = r.ReadUInt32();
+      int2ExtDiv16 = r.ReadUInt32();
+      ParAmount = r.ReadUInt16();
+      r.ReadUInt16();
+      ParIdx = new UInt16[ParAmount];
+      for (Int32 k = 0; k < ParAmount; k++)
+      { ParIdx[k] = r.ReadUInt16(); }
+      if (ParAmount % 2 == 1)
+      {
+        r.ReadUInt16();
+        Size++;
+      }
+      Size += ParAmount;
+      Data = new UInt32[Size / 2];
+      FillData();
+    }
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    void FillInfo()
+    {
+      UInt16[] parAmounts;
+      UInt16 p;
+      Info = "Type: " + DispTypeUnit + Environment.NewLine + "int2ExtMul32: " + Int2ExtMul32 + Environment.NewLine + "int2ExtDiv32" + Int2ExtDiv32 +
+          Environment.NewLine + "int2ExtMul16: " + Int2ExtMul16 + Environment.NewLine + "int2ExtDiv16: " + Int2ExtDiv16;
+      if (ParAmount > 0)
+      {
+        Info += Environment.NewLine + "Parameters:";
+        parAmounts = ParIdx;
+        for (int i = 0; i < parAmounts.Length; i++)
+        {
+          p = parAmounts[i];
+          Info += Environment.NewLine + "group: " + ElemHeader.GetGroup(p) + "; i: " + ElemHeader.GetParIndex(p);
+        }
+      }
+    }
+    public override String NodeName
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      get { return "Type: scanVirtRealBoth = " + ParAmount; }
+    }
+    public override String NodeInfo { [MethodImpl(MethodImplOptions.NoInlining)] get { return Info; } }
+    public UInt32 Int2ExtMul32
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      get { return int2ExtMul32; }
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      set { int2ExtMul32 = value; }
+    }
+    public UInt32 Int2ExtDiv32
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      get { return int2ExtDiv32; }
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      set { int2ExtDiv32 = value; }
+    }
+    public UInt32 Int2ExtMul16
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      get { return int2ExtMul16; }
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      set { int2ExtMul16 = value; }
+    }
+    public UInt32 Int2ExtDiv16
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      get { return int2ExtDiv16; }
+      [MethodImpl(MethodImplOptions.NoInlining)]
+      set { int2ExtDiv16 = value; }
+    }
+  }
+}

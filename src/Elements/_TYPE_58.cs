@@ -1,0 +1,164 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+
+namespace UffTool.Elements
+{
+	public class CScaleGenInt : ElemHeader
+	{
+		// The Size field is incremented in DeSerialize to reflect the correct
+		// record length
+		private string NInfo;
+
+		private ushort DisplayTypeUnit;
+
+		private ushort NrOfParams;
+
+		private ushort[] ParamIdx;
+
+		public ushort DispTypeUnit
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return this.DisplayTypeUnit;
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				this.DisplayTypeUnit = value;
+			}
+		}
+
+		public ushort ParAmount
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return this.NrOfParams;
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				this.NrOfParams = value;
+			}
+		}
+
+		public ushort[] ParIdx
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return this.ParamIdx;
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				this.ParamIdx = value;
+			}
+		}
+
+		// EXT: Set Data
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		protected virtual void FillData()
+		{
+			int DataIdx = 0;
+			uint TempValue;
+			ushort[] TempTbl;
+			int TCnt;
+			uint TempValue2;
+
+			TempValue = (uint)(int)this.Type;
+			TempValue |= (uint)this.Size << 16;
+			Data[DataIdx++] = TempValue;
+
+			TempValue = 0U;
+			TempValue |= (uint)this.DispTypeUnit << 16;
+			Data[DataIdx++] = TempValue;
+
+			TempValue = this.ParAmount;
+			Data[DataIdx++] = TempValue;
+
+			TempTbl = this.Make16BitTblEven(this.ParIdx);
+			TCnt = 0;
+			for (int i = 0; i < TempTbl.Length / 2; i++)
+			{
+				TempValue2 = TempTbl[TCnt++];
+				TempValue2 |= (uint)TempTbl[TCnt++] << 16;
+				Data[DataIdx++] = TempValue2;
+			}
+
+			this.EndProc();
+		}
+
+		// VARIABLE LENGTH
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override void DeSerialize(BinaryReader r)
+		{
+			r.ReadUInt16();
+			this.DispTypeUnit = r.ReadUInt16();
+			this.ParAmount = r.ReadUInt16();
+			r.ReadUInt16();
+
+			this.ParIdx = new ushort[(int)this.ParAmount];
+			for (int i = 0; i < this.ParAmount; i++)
+			{
+				this.ParIdx[i] = r.ReadUInt16();
+			}
+
+			if (this.ParAmount % 2 == 1)
+			{
+				r.ReadUInt16();
+				this.Size += 1;
+			}
+
+			this.Size += this.ParAmount;
+			this.Data = new uint[this.Size / 2];
+			this.FillData();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void EndProc()
+		{
+			ushort Parameter;
+			ushort[] ParTbl;
+
+			this.NInfo = "Display type unit: " + this.DispTypeUnit;
+			if (this.ParAmount <= 0)
+			{
+				return;
+			}
+
+			this.NInfo = this.NInfo + Environment.NewLine + "Relevant parameters:";
+			ParTbl = this.ParIdx;
+			for (int ParCnt = 0; ParCnt < ParTbl.Length; ParCnt++)
+			{
+				Parameter = ParTbl[ParCnt];
+				this.NInfo = this.NInfo + Environment.NewLine + "\t[Group " + GetGroup(Parameter) + ", Index " + GetParIndex(Parameter) + "]";
+			}
+		}
+
+		// EXT: virtual node name.
+		public override string NodeName
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return "Scale Generation Interval: " + this.ParAmount + " parameters";
+			}
+		}
+
+		// EXT: virtual node info.
+		public override string NodeInfo
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return this.NInfo;
+			}
+		}
+	}
+}

@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+
+namespace UffTool.UffSections
+{
+    public class UffIfBreakExecution : UFFBase
+    {
+		private int index;
+		private UInt32 ParameterAndGroup;
+		private UInt32 _selectorValue;
+
+        public UInt32 SelectorValue
+        {
+            get { return _selectorValue; }
+            set { _selectorValue = value; }
+        }
+
+        public byte ParameterIndex
+        {
+            get
+            {
+                return (byte)ParameterAndGroup;
+            }
+            set
+            {
+                ParameterAndGroup |= (UInt32)value;
+            }
+        }
+
+
+        public byte Group
+        {
+            get
+            {
+                return (byte)(ParameterAndGroup >> 8);
+            }
+            set
+            {
+                ParameterAndGroup |= ((UInt32)value << 8);
+            }
+        }
+
+
+        public CompFunc ComparisonFunc
+        {
+            get { return (CompFunc)(ParameterAndGroup >> 16); }
+            set { ParameterAndGroup |= ((UInt32)value << 16); }
+        }
+
+        
+
+
+        public override void Serialize(BinaryWriter writer)
+        {
+            CreateClientData();
+            base.Serialize(writer);
+        }
+        private void CreateClientData()
+        {
+            ClientData = new uint[index];
+            ClientData[0] = ParameterAndGroup;
+            ClientData[1] = SelectorValue;
+        }
+
+        public override void DeSerialize(BinaryReader reader)
+        {
+            ParameterAndGroup = reader.ReadUInt32();
+            SelectorValue = reader.ReadUInt32();
+        }
+
+        public override string NodeName
+        {
+            get
+            {
+                return sectionType.ToString();
+            }
+        }
+
+        public override string NodeInfo
+        {
+            get
+            {
+                object[] objArray = new object[9];
+                objArray[0] = "comp_func: ";
+                objArray[1] = Group;
+                objArray[2] = "\tParameter Index: ";
+                objArray[3] = ParameterIndex;
+                objArray[4] = "\tGroup: ";
+                objArray[5] = ComparisonFunc;
+                objArray[6] = "\tSelector Value: ";
+                objArray[7] = SelectorValue;
+                objArray[8] = "\r\n";
+                return string.Concat(objArray);
+            }
+        }
+
+        public override UffTreeNode GetNode()
+        {
+            return new UffTreeNode(NodeName, NodeInfo);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace UffTool.UffSections
+{
+	public class UffSafetyParFlag : UffParFlag
+	{
+	}
+}

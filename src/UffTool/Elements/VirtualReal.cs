@@ -1,0 +1,310 @@
+using System;
+using System.IO;
+using System.Collections;
+
+namespace UffTool.Elements
+{
+    public class VirtualReal : ElemHeader
+    {
+        protected ushort ParIdx;
+        uint flags32;
+        string info;
+        ushort intVarMemCr;
+        byte paramIndex;
+        byte group;
+        BitArray flags;
+        uint varOffset;
+        ushort dispTypeUnit;
+        uint defaultValue;
+        uint min;
+        uint max;
+        uint int2ExtMul32;
+        uint int2ExtDiv32;
+
+        /// <summary>
+        /// Get/Set the Object Integer or VarMemCr Index
+        /// </summary>
+        public ushort IntVarMemCr
+        {
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                return intVarMemCr;
+            }
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set
+            {
+                intVarMemCr = value;
+            }
+        }
+
+        /// <summary>
+        /// Get/Set the Parameter Index
+        /// </summary>
+        public byte ParamIndex
+        {
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                return paramIndex;
+            }
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set
+            {
+                paramIndex = value;
+            }
+        }
+
+        /// <summary>
+        /// Get/Set the Parameter Group
+        /// </summary>
+        public byte Group
+        {
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                return group;
+            }
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set
+            {
+                group = value;
+            }
+        }
+
+        /// <summary>
+        /// Get/Set the Attribute Flags
+        /// </summary>
+        public BitArray Flags
+        {
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                return flags;
+            }
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set
+            {
+                flags = value;
+            }
+        }
+
+        /// <summary>
+        /// Get/Set the Variable Memory Offset
+        /// </summary>
+        public uint VarOffset
+        {
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                return varOffset;
+            }
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set
+            {
+                varOffset = value;
+            }
+        }
+
+        /// <summary>
+        /// Get/Set the Object Type or Unit Code
+        /// </summary>
+        public ushort DispTypeUnit
+        {
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                return dispTypeUnit;
+            }
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set
+            {
+                dispTypeUnit = value;
+            }
+        }
+
+        /// <summary>
+        /// Get/Set the Default Value Override
+        /// </summary>
+        public uint Default
+        {
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                return defaultValue;
+            }
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set
+            {
+                defaultValue = value;
+            }
+        }
+
+        /// <summary>
+        /// Get/Set the Minimum Value Override
+        /// </summary>
+        public uint Min
+        {
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                return min;
+            }
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set
+            {
+                min = value;
+            }
+        }
+
+        /// <summary>
+        /// Get/Set the Maximum Value Override
+        /// </summary>
+        public uint Max
+        {
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                return max;
+            }
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set
+            {
+                max = value;
+            }
+        }
+
+        /// <summary>
+        /// Get/Set the Internal-To-External Technical Multiplier
+        /// </summary>
+        public uint Int2ExtMul32
+        {
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                return int2ExtMul32;
+            }
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set
+            {
+                int2ExtMul32 = value;
+            }
+        }
+
+        /// <summary>
+        /// Get/Set the Internal-To-External Technical Divisor
+        /// </summary>
+        public uint Int2ExtDiv32
+        {
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                return int2ExtDiv32;
+            }
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set
+            {
+                int2ExtDiv32 = value;
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl
+        (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        void FillData()
+        {
+            int i = 0;
+            uint w;
+
+            w = (uint)Type;
+            w |= (uint)Size << 16;
+            Data[i++] = w;
+            w = IntVarMemCr;
+            w |= (uint)ParIdx << 16;
+            Data[i++] = w;
+            Data[i++] = flags32;
+            Data[i++] = VarOffset;
+            w = DispTypeUnit;
+            Data[i++] = w;
+            Data[i++] = Default;
+            Data[i++] = Min;
+            Data[i++] = Max;
+            Data[i++] = Int2ExtMul32;
+            Data[i] = Int2ExtDiv32;
+            BuildNodeInfo();
+        }
+
+        public override string NodeName
+        {
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                return Address.NameTable.GetAddressByEscapedNumber(3002);
+            }
+        }
+
+        public override string NodeInfo
+        {
+            [System.Runtime.CompilerServices.MethodImpl
+            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                return info;
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl
+        (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public override void DeSerialize(BinaryReader r)
+        {
+            IntVarMemCr = r.ReadUInt16();
+            ParIdx = r.ReadUInt16();
+            flags32 = r.ReadUInt32();
+            this.Flags = new BitArray(BitConverter.GetBytes(flags32));
+            VarOffset = r.ReadUInt32();
+            DispTypeUnit = r.ReadUInt16();
+            r.ReadUInt16();
+            Default = r.ReadUInt32();
+            Min = r.ReadUInt32();
+            Max = r.ReadUInt32();
+            Int2ExtMul32 = r.ReadUInt32();
+            Int2ExtDiv32 = r.ReadUInt32();
+            ParamIndex = GetParIndex(ParIdx);
+            this.Group = GetGroup(ParIdx);
+            Data = new uint[Size / 2];
+            FillData();
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl
+        (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        void BuildNodeInfo()
+        {
+            int i = 0;
+            info = GetFirst9Fields(ref i, Data) + Environment.NewLine + 
+                Address.NameTable.GetAddressByEscapedNumber(1602) + Data[++i] + Environment.NewLine +
+                Address.NameTable.GetAddressByEscapedNumber(1976) + Data[++i];
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace UffTool.Sections
+{
+    public class UffSafetyParCreate : UffParCreate
+    {
+    }
+}

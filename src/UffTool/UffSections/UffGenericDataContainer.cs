@@ -1,0 +1,395 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text;
+using UffTool.UffSections.Helper;
+
+namespace UffTool.UffSections
+{
+    public class UffGenericDataContainer : UFFBase
+    {
+
+        public IGenericData Data
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get;
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void Serialize(BinaryWriter writer)
+        {
+            UpdateClientData();
+            base.Serialize(writer);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void DeSerialize(BinaryReader reader)
+        {
+            base.DeSerialize(reader);
+            ushort i = reader.ReadUInt16();
+            if (i != 1)
+            {
+                throw new InvalidDataException("unkown UffSectionDataType " + i);
+            }
+            (Data as GenericData).Derialize(reader);
+            UpdateClientData();
+            base.DeSerialize(reader);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void UpdateClientData()
+        {
+            MemoryStream stream = new MemoryStream();
+            BinaryWriter writer = new BinaryWriter(stream);
+            writer.Write((ushort)1);
+            (Data as GenericData).Serialize(writer);
+            while (writer.BaseStream.Length % 4L != 0L)
+            {
+                writer.Write((byte)0);
+            }
+            writer.Flush();
+            stream.Position = 0L;
+            BinaryReader reader = new BinaryReader(stream);
+            List<uint> list = new List<uint>();
+            while (reader.BaseStream.Position < reader.BaseStream.Length)
+            {
+                list.Add(reader.ReadUInt32());
+            }
+            ClientData = list.ToArray();
+        }
+
+        public override string NodeName => this.sectionType.ToString();
+
+        public override string NodeInfo => Data.ToString();
+
+        public class GenericData : IGenericData
+        {
+            internal Dictionary<string, uint> u32Vals;
+            internal Dictionary<string, int> i32Vals;
+            internal Dictionary<string, float> r32Vals;
+            internal Dictionary<string, string> sVals;
+            internal Dictionary<string, GenericData> listVals;
+            private static int indentLevel;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private void AddValue<T>(Dictionary<string, T> values, string key, T value)
+            {
+                if (values.ContainsKey(key))
+                {
+                    throw new ArgumentException("Key " + key + ":" + values[key]);
+                }
+                values.Add(key, value);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private T GetValue<T>(Dictionary<string, T> values, string key)
+            {
+                if (!values.ContainsKey(key))
+                {
+                    throw new ArgumentException("Key " + key + "not found!");
+                }
+                return values[key];
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void AddFloatElement(string Key, float Value)
+            {
+                AddValue(r32Vals, Key, Value);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void AddI32Element(string Key, int Value)
+            {
+                AddValue(i32Vals, Key, Value);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void AddU32Element(string Key, uint Value)
+            {
+                AddValue(u32Vals, Key, Value);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void AddStringElement(string Key, string Value)
+            {
+                AddValue(sVals, Key, Value);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public IGenericData AddListElement(string Key)
+            {
+                AddValue(listVals, Key, new GenericData());
+                return listVals[Key];
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public float GetFloatElement(string Key)
+            {
+                return GetValue(r32Vals, Key);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public int GetI32Element(string Key)
+            {
+                return GetValue(i32Vals, Key);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public uint GetU32Element(string Key)
+            {
+                return GetValue(u32Vals, Key);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public string GetStringElement(string Key)
+            {
+                return GetValue(sVals, Key);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public IGenericData GetListElement(string Key)
+            {
+                return GetValue(listVals, Key);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private void AppendIndent(StringBuilder b)
+            {
+                for (int i = 0; i < indentLevel; i++)
+                {
+                    b.Append(LoadString(3592));
+                }
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public override string ToString()
+            {
+                StringBuilder sb = new StringBuilder();
+                if (u32Vals.Count > 0)
+                {
+                    AppendIndent(sb);
+                    sb.AppendLine(LoadString(3604));
+                    indentLevel++;
+                    foreach (string key in u32Vals.Keys)
+                    {
+                        AppendIndent(sb);
+                        sb.AppendLine(key + LoadString(3630) + u32Vals[key]);
+                    }
+                    indentLevel--;
+                }
+                if (i32Vals.Count > 0)
+                {
+                    AppendIndent(sb);
+                    sb.AppendLine(LoadString(3642));
+                    indentLevel++;
+                    foreach (string key in i32Vals.Keys)
+                    {
+                        AppendIndent(sb);
+                        sb.AppendLine(key + LoadString(3630) + i32Vals[key]);
+                    }
+                    indentLevel--;
+                }
+                if (r32Vals.Count > 0)
+                {
+                    AppendIndent(sb);
+                    sb.AppendLine(LoadString(3668));
+                    indentLevel++;
+                    foreach (string key in r32Vals.Keys)
+                    {
+                        AppendIndent(sb);
+                        sb.AppendLine(key + LoadString(3630) + r32Vals[key]);
+                    }
+                    indentLevel--;
+                }
+                if (sVals.Count > 0)
+                {
+                    AppendIndent(sb);
+                    sb.AppendLine(LoadString(3698));
+                    indentLevel++;
+                    foreach (string key in sVals.Keys)
+                    {
+                        AppendIndent(sb);
+                        sb.AppendLine(key + LoadString(3630) + sVals[key]);
+                    }
+                    indentLevel--;
+                }
+                if (listVals.Count > 0)
+                {
+                    AppendIndent(sb);
+                    sb.AppendLine(LoadString(3730));
+                    indentLevel++;
+                    foreach (string key in listVals.Keys)
+                    {
+                        AppendIndent(sb);
+                        sb.AppendLine(key + LoadString(3746));
+                        indentLevel++;
+                        sb.AppendLine(listVals[key].ToString());
+                        indentLevel--;
+                    }
+                    indentLevel--;
+                }
+                return sb.ToString();
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void Derialize(BinaryReader rd)
+            {
+                while (rd.BaseStream.Position < rd.BaseStream.Length - 4L)
+                {
+                    IDataType iDataType = (IDataType)rd.ReadUInt16();
+                    ushort keyLength = rd.ReadUInt16();
+                    int dataLength = rd.ReadInt32();
+                    string key = Encoding.UTF8.GetString(rd.ReadBytes(keyLength)).Trim(new char[1]);
+                    byte[] array = rd.ReadBytes(dataLength);
+                    switch (iDataType)
+                    {
+                        case IDataType.LIST:
+                            {
+                                IGenericData genericData = AddListElement(key);
+                                (genericData as GenericData).Derialize(new BinaryReader(new MemoryStream(array)));
+                                break;
+                            }
+                        case IDataType.I32:
+                            AddI32Element(key, BitConverter.ToInt32(array, 0));
+                            break;
+                        case IDataType.U32:
+                            AddU32Element(key, BitConverter.ToUInt32(array, 0));
+                            break;
+                        case IDataType.STRING:
+                            AddStringElement(key, Encoding.UTF8.GetString(array).Trim(new char[1]));
+                            break;
+                        case IDataType.FLOAT:
+                            AddFloatElement(key, BitConverter.ToSingle(array, 0));
+                            break;
+                        default:
+                            throw new InvalidDataException("malformed genericDataType in UFF file: " + iDataType);
+                    }
+                }
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void Serialize(BinaryWriter wr)
+            {
+                WriteEntries(wr, u32Vals, IDataType.U32);
+                WriteEntries(wr, i32Vals, IDataType.I32);
+                WriteEntries(wr, r32Vals, IDataType.FLOAT);
+                WriteEntries(wr, sVals, IDataType.STRING);
+                WriteEntries(wr, listVals, IDataType.LIST);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private void WriteEntries<T>(BinaryWriter b, Dictionary<string, T> c, IDataType d)
+            {
+                foreach (string text in c.Keys)
+                {
+                    List<byte> list = Encoding.UTF8.GetBytes(text).ToList();
+                    while (list.Count % 4 != 0)
+                    {
+                        list.Add(0);
+                    }
+                    b.Write((ushort)d);
+                    b.Write((ushort)list.Count);
+                    IDataType iDataType = d;
+                    switch (iDataType)
+                    {
+                        case IDataType.U32:
+                            b.Write(4);
+                            b.Write(list.ToArray());
+                            b.Write((uint)Convert.ChangeType(c[text], typeof(T)));
+                            break;
+                        case IDataType.I32:
+                            b.Write(4);
+                            b.Write(list.ToArray());
+                            b.Write((int)Convert.ChangeType(c[text], typeof(T)));
+                            break;
+                        case IDataType.FLOAT:
+                            b.Write(4);
+                            b.Write(list.ToArray());
+                            b.Write((float)Convert.ChangeType(c[text], typeof(T)));
+                            break;
+                        case IDataType.STRING:
+                            {
+                                List<byte> list2 = Encoding.UTF8.GetBytes((string)Convert.ChangeType(c[text], typeof(T))).ToList();
+                                while (list2.Count % 4 != 0)
+                                {
+                                    list2.Add(0);
+                                }
+                                b.Write(list2.Count);
+                                b.Write(list.ToArray());
+                                b.Write(list2.ToArray());
+                                break;
+                            }
+                        case IDataType.LIST:
+                            {
+                                MemoryStream memoryStream = new MemoryStream();
+                                BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
+                                GenericData obj = c[text] as GenericData;
+                                obj.Serialize(binaryWriter);
+                                while (binaryWriter.BaseStream.Length % 4L != 0L)
+                                {
+                                    binaryWriter.Write((byte)0);
+                                }
+                                b.Write((int)memoryStream.Length);
+                                b.Write(list.ToArray());
+                                b.Write(memoryStream.ToArray());
+                                break;
+                            }
+                    }
+                }
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public GenericData()
+            {
+                u32Vals = new Dictionary<string, uint>();
+                i32Vals = new Dictionary<string, int>();
+                r32Vals = new Dictionary<string, float>();
+                sVals = new Dictionary<string, string>();
+                listVals = new Dictionary<string, GenericData>();
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private static string LoadString(int id)
+            {
+                return btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(id) as string;
+            }
+        }
+
+        public interface IGenericData
+        {
+            void AddFloatElement(string Key, float Value);
+
+            void AddI32Element(string Key, int Value);
+
+            void AddU32Element(string Key, uint Value);
+
+            void AddStringElement(string Key, string Value);
+
+            IGenericData AddListElement(string Key);
+
+            float GetFloatElement(string Key);
+
+            int GetI32Element(string Key);
+
+            uint GetU32Element(string Key);
+
+            string GetStringElement(string Key);
+
+            IGenericData GetListElement(string Key);
+        }
+
+        public enum IDataType
+        {
+            UNKNOWN,
+            FLOAT,
+            I32,
+            U32,
+            STRING,
+            LIST,
+        }
+    }
+}

@@ -1,0 +1,81 @@
+namespace UffTool.UffSections {
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Runtime.CompilerServices;
+
+    public class UffHeaderSection : UFFBase {
+        public uint SectionCountInFile; /// Amount of sections in uff file including all sub-sections
+        private List<uint> m_UffVersion;
+        private int m_HdrSectionSize;
+
+        /// <summary>
+        /// Size of the header section
+        /// </summary>
+        public int HdrSectionSize {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_HdrSectionSize; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.m_HdrSectionSize = value; }
+        }
+
+        /// <summary>
+        /// Serializes the data into the ouput stream
+        /// </summary>
+        /// <param name="writer">Output stream</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void Serialize(BinaryWriter writer) {
+            this.SetBaseData();
+            base.Serialize(writer);
+        }
+
+        /// <summary>
+        /// Sets the client data that will be serialized 
+        /// Call this function after setting the public properties 
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetBaseData() {
+            int cnt = this.m_UffVersion.Count;
+            this.ClientData = new uint[1 + cnt];
+
+            this.ClientData[0] = this.SectionCountInFile;
+            for (int i = 0; i < cnt; ++i) {
+                this.ClientData[1 + i] = this.m_UffVersion[i];
+            }
+        }
+
+        /// <summary>
+        /// Deserializes the data from the input stream
+        /// </summary>
+        /// <param name="reader">Input stream</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void DeSerialize(BinaryReader reader) {
+            this.SectionCountInFile = reader.ReadUInt32();
+
+            this.m_UffVersion = new List<uint>();
+            for (int i = 0; i < (this.HdrSectionSize - 4); ++i) {
+                this.m_UffVersion.Add(reader.ReadUInt32());
+            }
+            this.SetBaseData();
+            base.DeSerialize(reader);
+        }
+
+        public override string NodeName {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return eUFFSectionType.UFFSEC_UFF_HEADER.ToString() + "  Total sections: " + SectionCountInFile + "  Header size: ";
+            }
+        }
+
+        public override string NodeInfo {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return string.Empty;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public uint GetCrc() {
+            return Crc;
+        }
+    }
+}

@@ -1,0 +1,58 @@
+namespace UffTool.UffSections {
+    using System.IO;
+    using System.Runtime.CompilerServices;
+
+    /// <summary>
+    /// This section signals the end of an if section
+    /// </summary>
+    public class UffIfEndSection : UFFBase {
+        private uint m_IfSectionId; // ID that points to an if starting section
+
+        /// <summary>
+        /// ID that points to an if starting section
+        /// </summary>
+        public uint IfSectionId {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return this.m_IfSectionId; }
+        }
+
+        /// <summary>
+        /// Deserializes the data from the input stream
+        /// </summary>
+        /// <param name="reader">Input stream</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void DeSerialize(BinaryReader reader) {
+            this.m_IfSectionId = reader.ReadUInt32();
+        }
+
+        public override string NodeName {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return this.sectionType.ToString();
+            }
+        }
+
+        public override string NodeInfo {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return "ifid " + this.m_IfSectionId;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override UffTreeNode GetNode() {
+            return new UffTreeNode(this.NodeName, this.NodeInfo);
+        }
+
+        /// <summary>
+        /// Serializes the data into the ouput stream
+        /// </summary>
+        /// <param name="writer">Output stream</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void Serialize(BinaryWriter writer) {
+            this.ClientData = new uint[1];
+            this.ClientData[0] = this.m_IfSectionId;
+            base.Serialize(writer);
+        }
+    }
+}

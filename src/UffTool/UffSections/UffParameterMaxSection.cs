@@ -1,0 +1,6 @@
+namespace UffTool.UffSections {
+    using System.Runtime.CompilerServices;
+
+    public class UffParameterMaxSection : UffParameterStoreSection {
+    }
+}

@@ -1,0 +1,7 @@
+namespace UffTool.UffSections
+{
+    public class UffSafetyParamStoreSection : UffParameterStoreSection
+    {
+
+    }
+}

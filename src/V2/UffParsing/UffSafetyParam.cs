@@ -1,0 +1,184 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Runtime.CompilerServices;
+
+namespace UffTool.UffSections
+{
+    /// <summary>
+    /// major safety param section.
+    /// </summary>
+    public class UffSafetyParamVersion : UFFBase
+    {
+        private readonly byte[] clientBytes = new byte[8];
+        private int templateVersion;
+        private DateTime dateTime;
+        private int version;
+        private string userName;
+        private string nodeinfo;
+
+
+        /// <summary>
+        /// 模板版本
+        /// </summary>
+        public int TemplateVersion { [MethodImpl(MethodImplOptions.NoInlining)]get => templateVersion; [MethodImpl(MethodImplOptions.NoInlining)]set => templateVersion = value; }
+        /// <summary>
+        /// 日期和时间
+        /// </summary>
+        public DateTime DateAndTime { [MethodImpl(MethodImplOptions.NoInlining)]get => dateTime; [MethodImpl(MethodImplOptions.NoInlining)]set => dateTime = value; }
+        /// <summary>
+        /// 版本
+        /// </summary>
+        public int Version { [MethodImpl(MethodImplOptions.NoInlining)]get => version; [MethodImpl(MethodImplOptions.NoInlining)]set => version = value; }
+        /// <summary>
+        /// 用户名
+        /// </summary>
+        public string UserName { [MethodImpl(MethodImplOptions.NoInlining)]get => userName; [MethodImpl(MethodImplOptions.NoInlining)]set => userName = value; }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void Serialize(BinaryWriter writer)
+        {
+            SerializeData();
+            base.Serialize(writer);
+        }
+
+        /// <summary>
+        /// read from file
+        /// </summary>
+        /// <param name="reader"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void DeSerialize(BinaryReader reader)
+        {
+            TemplateVersion = reader.ReadInt32();
+            int days = reader.ReadInt32();
+            int seconds = reader.ReadInt32();
+            Version = reader.ReadInt32();
+
+            for (int i = 0; i < 8; i++)
+            {
+                clientBytes[i] = reader.ReadByte();
+            }
+
+            UserName = Encoding.ASCII.GetString(clientBytes);
+            SetDateAndTime(days, seconds);
+            DeSerializeData();
+            SerializeData();
+            base.DeSerialize(reader);
+        }
+
+        public override string NodeName => sectionType.ToString();
+        /// <summary>
+        /// 显示节点信息
+        /// </summary>
+        public override string NodeInfo => nodeinfo;
+
+        /// <summary>
+        /// 回去节点
+        /// </summary>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override UffTreeNode GetNode()
+        {
+            var uffTreeNode2 = new UffTreeNode(NodeName, "");
+            var uffTreeNode3 = new UffTreeNode("", NodeInfo);
+            uffTreeNode2.AddChildNode(uffTreeNode3);
+            return uffTreeNode2;
+        }
+
+        /// <summary>
+        /// int时间与1979.12.31相隔的天数和秒数
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SetDateAndTime(int days, int seconds)
+        {
+            var date = new DateTime(1979, 12, 31);
+            var dateWithDays = date.AddDays(days);
+            DateAndTime = dateWithDays.AddSeconds(seconds);
+        }
+
+
+        /// <summary>
+        /// 序列化数据
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SerializeData()
+        {
+            var dateTimeYear = DateAndTime.Year;
+            var dateTimeMonth = DateAndTime.Month;
+            var dateTimeDay = DateAndTime.Day;
+            var dtDayMinus = new DateTime(dateTimeYear, dateTimeMonth, dateTimeDay) - new DateTime(1979, 12, 31);
+            var days = dtDayMinus.Days;
+
+            var dtHour = DateAndTime.Hour * 3600;
+            var dtMinute = DateAndTime.Minute * 60;
+            var dtSecond = DateAndTime.Second;
+
+
+            var time = dtHour + dtMinute + dtSecond;
+
+            var userData = new uint[2];
+            userData[0] = clientBytes[0];
+            userData[0] |= (uint)clientBytes[1] << 8;
+            userData[0] |= (uint)clientBytes[2] << 16;
+            userData[0] |= (uint)clientBytes[3] << 24;
+            userData[1] = clientBytes[4];
+            userData[1] |= (uint)clientBytes[5] << 8;
+            userData[1] |= (uint)clientBytes[6] << 16;
+            userData[1] |= (uint)clientBytes[7] << 24;
+
+            ClientData = new uint[6];
+
+            var arrayTemplateVersion = BitConverter.GetBytes(TemplateVersion);
+            ClientData[0] = BitConverter.ToUInt32(arrayTemplateVersion, 0);
+
+            var arrayDateAndTime = BitConverter.GetBytes(days);
+            ClientData[1] = BitConverter.ToUInt32(arrayDateAndTime, 0);
+
+            var arrayTime = BitConverter.GetBytes(time);
+            ClientData[2] = BitConverter.ToUInt32(arrayTime, 0);
+
+            var arrayVersion = BitConverter.GetBytes(Version);
+            ClientData[3] = BitConverter.ToUInt32(arrayVersion, 0);
+
+            ClientData[4] = userData[0];
+            ClientData[5] = userData[1];
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void DeSerializeData()
+        {
+            nodeinfo = string.Concat(new[]
+            {
+                "TemplateVersion: ", TemplateVersion.ToString(), Environment.NewLine,
+                "DateAndTime: ", DateAndTime.ToString(), Environment.NewLine,
+                "Version: ", Version.ToString(), Environment.NewLine,
+                "UserName: ", UserName
+            });
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void InitUserName(string v)
+        {
+            //序列化之前初始化写入到内存中
+            if (v.Length >= 9)
+            {
+                return;
+            }
+
+            var charIndex = 0;
+            for (var strLen = 0; strLen < v.Length; strLen++)
+            {
+                if (v[strLen] <= 128)
+                {
+                    clientBytes[charIndex++] = Convert.ToByte(v[strLen]);
+                }
+                else
+                {
+                    throw new ArgumentException(@"客户名称超长：" + v);
+                }
+            }
+
+            UserName = v;
+        }
+    }
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Collections;
+
+namespace UffTool.Elements
+{
+    public class Par16Bit : GenInt
+    {
+
+        public override void DeSerialize(System.IO.BinaryReader r)
+        {
+            IntVarMemCr = r.ReadUInt16();
+            ParIdx = r.ReadUInt16();
+            flags = r.ReadUInt32();
+            byte[] subr = BitConverter.GetBytes(flags);
+            Flags = new BitArray(subr);
+            VarOffset = r.ReadUInt32();
+            DispTypeUnit = r.ReadUInt16();
+            r.ReadUInt16();
+            Default = r.ReadUInt16();
+            Min = r.ReadUInt16();
+            Max = r.ReadUInt16();
+            r.ReadUInt16();
+            ParamIndex = GetParIndex(ParIdx);
+            Group = GetGroup(ParIdx);
+            Data = new uint[Size / 2];
+            Serialize();
+        }
+
+        protected string GetMyFields()
+        {
+            if (Data == null) return "";
+            int i = 1;
+            string tr = GetFirst4Fields(ref i, Data);
+
+            List<object> ol = new List<object>()
+            {
+                tr, Environment.NewLine,                 tl(370), ((ushort)Data[i++]), Environment.NewLine,                 tl(348), ((ushort)Data[i]),
+                Environment.NewLine,                 tl(402),  ((ushort)(Data[i++] >> 16)),
+                Environment.NewLine,                 tl(416), ((ushort)Data[i])
+            };
+            return (string)string.Concat(ol.ToArray());
+        }
+
+
+        public override string NodeName
+        {
+            get
+            {
+                return tl(2874);
+            }
+        }
+
+        void Serialize()
+        {
+            int i = 0;
+            uint q = (uint)Type;
+            q |= ((uint)Size << 16);
+            Data[i++] = q;
+            q = IntVarMemCr;
+            q |= ((uint)ParIdx << 16);
+            Data[i++] = q;
+            Data[i++] = (uint)flags;
+            Data[i++] = VarOffset;
+            q = DispTypeUnit;
+            Data[i++] = q;
+            q = Default;
+            q |= ((uint)Min << 16);
+            Data[i++] = q;
+            Data[i] = Max;
+            MyInfo = GetMyFields();
+        }
+    }
+}
