@@ -12,6 +12,13 @@ namespace UffTool.UffSections
 
         public int NumberOfEventsInSection => Events.Count;
 
+        public UffApplEvntCreate(int numberOfEvents)
+        {
+            sectionType = eUFFSectionType.UFFSEC_APPL_EVNT_CREATE;
+            Events = new List<EventDef>();
+            NumberOfEvents = numberOfEvents;
+        }
+
         private int _numberOfEvents;
         public int NumberOfEvents
         {
@@ -28,8 +35,8 @@ namespace UffTool.UffSections
 
         public override void DeSerialize(BinaryReader reader)
         {
-            int num = reader.ReadInt32();
             NumberOfEvents = reader.ReadInt32();
+            int num = reader.ReadInt32();
             uint[] eventData = new uint[2];
             for (int i = 0; i < num; i++)
             {

@@ -30,6 +30,18 @@ namespace UffTool.UffSections
         public int ListEntryCount { get { return listEntryCounter; } }
 
         #endregion public members
+
+        /// <summary>
+        /// Creates an empty pre-create section for the network node
+        /// </summary>
+        /// <param name="clientId"></param>
+        public UffParPreCreate(ushort clientId)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PAR_PRECREATE;
+            ClientId = clientId;
+            Elements = new List<PreDefElem>();
+            clientDataLength = 1;
+        }
         /// <summary>
         /// set the internal data with the data from the members
         /// </summary>

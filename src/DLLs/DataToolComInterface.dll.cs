@@ -1,4 +1,4 @@
-using DllLib;
+using UffTool.UffSections.Helper;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 

@@ -50,6 +50,49 @@ namespace UffTool.Elements
 
 
 		/// <summary>
+		/// Sets the element type and its base size in 16-bit units, without the variable part.
+		/// </summary>
+		protected void SetType(eElementType type)
+		{
+			Type = type;
+			Size = type switch
+			{
+				eElementType.Ready or eElementType.Reset => 2,
+				eElementType.Group or eElementType.Raw32 or eElementType.Raw16 or eElementType.CLimitFloat
+					or eElementType.CLimit32 => 8,
+				eElementType.GenInt => 16,
+				eElementType.FloatingPoint or eElementType.VirtualReal16 => 24,
+				eElementType.VirtualReal => 20,
+				eElementType.Par16Bit or eElementType.CScaleFloat or eElementType.CScaleVirtRealBoth => 14,
+				eElementType.PackedBool => 12,
+				eElementType.VirtualRealC or eElementType.GenIntC or eElementType.FloatingPointC or eElementType.ValuePtr
+					or eElementType.BitPtr or eElementType.Par16BitC or eElementType.Hook or eElementType.CScaleVirtReal32 => 10,
+				eElementType.List16 or eElementType.List32 => 4,
+				eElementType.CScaleFw or eElementType.ListFw or eElementType.HookFw or eElementType.CLimitFw
+					or eElementType.CScaleGenInt or eElementType.CLimit16 => 6,
+				eElementType.CScaleGenInt16 => 5,
+				_ => 0
+			};
+		}
+
+		/// <summary>
+		/// Adds the variable part, in 16-bit units, to the size, pads the size to whole 32-bit words and allocates Data.
+		/// </summary>
+		protected void AllocData(int variableSize)
+		{
+			Size = (ushort)((Size + variableSize + 1) / 2 * 2);
+			Data = new uint[Size / 2];
+		}
+
+		/// <summary>
+		/// Text of the string table.
+		/// </summary>
+		protected static string tl(int id)
+		{
+			return (string)UffTool.UffSections.Helper.btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(id);
+		}
+
+		/// <summary>
 		/// Gets the element type.
 		/// </summary>
 		public eElementType ElementType

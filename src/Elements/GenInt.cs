@@ -82,6 +82,40 @@ namespace UffTool.Elements
             }
         }
 
+        /// <summary>De-serialization constructor.</summary>
+        public GenInt()
+        {
+            SetType(UffSections.eElementType.GenInt);
+        }
+
+        /// <summary>Creates an integer parameter.</summary>
+        public GenInt(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort dispTypeUnit, uint defaultVal,
+            uint min, uint max)
+            : this(UffSections.eElementType.GenInt, intVarMemCr, parIdx, flags, varOffset, dispTypeUnit, defaultVal, min, max)
+        {
+            LoadData();
+        }
+
+        /// <summary>Sets the fields of an integer parameter of the given type and allocates its data.</summary>
+        protected GenInt(UffSections.eElementType type, ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset,
+            ushort dispTypeUnit, uint defaultVal, uint min, uint max)
+        {
+            CheckParIdx(parIdx);
+            SetType(type);
+            IntVarMemCr = intVarMemCr;
+            ParIdx = parIdx;
+            this.flags = flags;
+            Flags = new BitArray(BitConverter.GetBytes(flags));
+            VarOffset = varOffset;
+            DispTypeUnit = dispTypeUnit;
+            Default = defaultVal;
+            Min = min;
+            Max = max;
+            ParamIndex = GetParIndex(parIdx);
+            Group = GetGroup(parIdx);
+            AllocData(0);
+        }
+
         /// <inheritdoc/>
         public override string NodeName
         {

@@ -16,6 +16,27 @@ namespace UffTool.Elements
 
 		private ushort[] ParamIdx;
 
+		public CScaleGenInt()
+		{
+			SetType(UffSections.eElementType.CScaleGenInt);
+		}
+
+		public CScaleGenInt(ushort dispTypeUnit, ushort parAmount, ushort[] parIdx)
+			: this(UffSections.eElementType.CScaleGenInt, dispTypeUnit, parAmount, parIdx)
+		{
+			this.FillData();
+		}
+
+		// Sets the fields common to the integer scales and allocates the data
+		protected CScaleGenInt(UffSections.eElementType type, ushort dispTypeUnit, ushort parAmount, ushort[] parIdx)
+		{
+			SetType(type);
+			this.DispTypeUnit = dispTypeUnit;
+			this.ParAmount = parAmount;
+			this.ParIdx = parIdx;
+			AllocData(parAmount);
+		}
+
 		public ushort DispTypeUnit
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]

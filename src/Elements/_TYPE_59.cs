@@ -8,6 +8,17 @@ namespace UffTool.Elements
 	{
 		private string NInfo;
 
+		public CScaleGenInt16()
+		{
+			SetType(UffSections.eElementType.CScaleGenInt16);
+		}
+
+		public CScaleGenInt16(ushort dispTypeUnit, ushort parAmount, ushort[] parIdx)
+			: base(UffSections.eElementType.CScaleGenInt16, dispTypeUnit, parAmount, parIdx)
+		{
+			this.FillData();
+		}
+
 		// EXT: Set Data
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void FillData()
@@ -36,7 +47,7 @@ namespace UffTool.Elements
 			TempValue |= (uint)TempTbl[0] << 16;
 			Data[DataIdx++] = TempValue;
 
-			TCnt = 0;
+			TCnt = 1;
 			for (int i = 0; i < (TempTbl.Length - 1) / 2; i++)
 			{
 				TempValue2 = TempTbl[TCnt++];

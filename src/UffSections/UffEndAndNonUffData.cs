@@ -74,6 +74,18 @@ namespace UffTool.UffSections
             }
         }
 
+        public UffEndAndNonUffData(bool compress) : this(compress, false)
+        {
+        }
+
+        public UffEndAndNonUffData(bool compress, bool keepRawPayload)
+        {
+            sectionType = eUFFSectionType.UFFSEC_UFFEND_AND_GET_NONUFFDATA_FILEPOINTER;
+            Compress = compress;
+            _keepRawPayload = keepRawPayload;
+            _payload = new List<byte>();
+        }
+
         public UffEndAndNonUffData(List<byte> payloadData, bool compress = false): this(compress)
         {
             IsCompressed = compress;

@@ -9,6 +9,16 @@ namespace UffTool.UffSections
 		private UInt32 ParameterAndGroup;
 		private UInt32 _selectorValue;
 
+        public UffIfBreakExecution(byte group, byte parameterIndex, CompFunc comparisonFunc, UInt32 selectorValue)
+        {
+            sectionType = eUFFSectionType.UFFSEC_IF_BREAK_EXECUTION;
+            index = 2;
+            Group = group;
+            ParameterIndex = parameterIndex;
+            ComparisonFunc = comparisonFunc;
+            SelectorValue = selectorValue;
+        }
+
         public UInt32 SelectorValue
         {
             get { return _selectorValue; }
@@ -82,11 +92,11 @@ namespace UffTool.UffSections
             {
                 object[] objArray = new object[9];
                 objArray[0] = "comp_func: ";
-                objArray[1] = Group;
+                objArray[1] = ComparisonFunc;
                 objArray[2] = "\tParameter Index: ";
                 objArray[3] = ParameterIndex;
                 objArray[4] = "\tGroup: ";
-                objArray[5] = ComparisonFunc;
+                objArray[5] = Group;
                 objArray[6] = "\tSelector Value: ";
                 objArray[7] = SelectorValue;
                 objArray[8] = "\r\n";

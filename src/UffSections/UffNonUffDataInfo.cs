@@ -31,6 +31,16 @@ namespace UffTool.UffSections
 		internal List<byte> dataContent;
 
         /// <summary>
+        /// Create an empty Non-UFF data info section
+        /// </summary>
+        public UffNonUffDataInfo()
+        {
+            sectionType = eUFFSectionType.UFFSEC_NONUFFDATA_INFO;
+            NonUffDataParameters = new List<NonUffDataParameter>();
+            dataContent = new List<byte>();
+        }
+
+        /// <summary>
         /// Add Non-Drive specific parameters
         /// </summary>
         /// <param name="group"></param>

@@ -16,6 +16,16 @@ namespace UffTool.UffSections
         private byte uffSource;
 
 
+        public UffParGroupCreate(byte group, byte loParamIndex, byte hiParamIndex, bool groupHide, byte uffSource)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PAR_GROUP_CREATE;
+            Group = group;
+            LoParamIndex = loParamIndex;
+            HiParamIndex = hiParamIndex;
+            GroupHide = groupHide;
+            UffSource = uffSource;
+        }
+
         public byte Group
         {
             get { return group; }

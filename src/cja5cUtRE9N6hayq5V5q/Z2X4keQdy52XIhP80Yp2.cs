@@ -60,6 +60,24 @@ namespace UffTool.Sections
 
 
         /// <summary>
+        /// Creates an empty parameter definition section for the network node
+        /// </summary>
+        /// <param name="clientId"></param>
+        public UffParCreate(ushort clientId)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PAR_CREATE;
+            ClientId = clientId;
+            Resets = new List<ResetElem>();
+            Groups = new List<Group>();
+            Params = new List<ElemHeader>();
+            Lists = new List<ElemHeader>();
+            Hooks = new List<ElemHeader>();
+            CScales = new List<ElemHeader>();
+            CLimits = new List<ElemHeader>();
+            Readys = new List<ReadyElem>();
+        }
+
+        /// <summary>
         /// node for .uffview
         /// </summary>
         /// <returns></returns>

@@ -9,6 +9,22 @@ namespace UffTool.Elements
     String Info = String.Empty;
     UInt32 int2ExtMul32 = 0, int2ExtDiv32 = 0, int2ExtMul16 = 0, int2ExtDiv16 = 0;
 
+    public CScaleVirtRealBoth()
+    {
+      SetType(UffSections.eElementType.CScaleVirtRealBoth);
+    }
+
+    public CScaleVirtRealBoth(UInt16 dispTypeUnit, UInt32 int2ExtMul32, UInt32 int2ExtDiv32, UInt32 int2ExtMul16,
+      UInt32 int2ExtDiv16, UInt16 parAmount, UInt16[] parIdx)
+      : base(UffSections.eElementType.CScaleVirtRealBoth, dispTypeUnit, parAmount, parIdx)
+    {
+      this.int2ExtMul32 = int2ExtMul32;
+      this.int2ExtDiv32 = int2ExtDiv32;
+      this.int2ExtMul16 = int2ExtMul16;
+      this.int2ExtDiv16 = int2ExtDiv16;
+      FillData();
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void FillData()
     {

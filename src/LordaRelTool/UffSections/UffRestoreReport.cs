@@ -14,6 +14,17 @@ namespace UffTool.UffSections
     {
         int totalDataSize;
 
+        /// <summary>
+        /// Creates an empty restore report.
+        /// </summary>
+        public UffRestoreReport()
+        {
+            sectionType = eUFFSectionType.UFFSEC_RESTORE_REPORT;
+            Header = new RestoreReportHeader();
+            Data = new List<int>();
+            totalDataSize = 1;
+        }
+
         #region public Properties
 
         /// <summary>

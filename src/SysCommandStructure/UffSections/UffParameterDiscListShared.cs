@@ -15,6 +15,13 @@ namespace UffTool.UffSections
         public eEntryType EntryType { get; set; }
         public byte UffSource { get; set; }
 
+        public UffParameterDiscListShared()
+        {
+            sectionType = eUFFSectionType.UFFSEC_PARAMETER_DISCLIST_SHARED;
+            DataUInt32 = new List<uint>();
+            ParamData = new List<uint>();
+        }
+
         public eUffSecRetVal AddParameter(ushort index, ushort group)
         {
             uint value = index;

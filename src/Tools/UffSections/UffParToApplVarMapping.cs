@@ -20,6 +20,15 @@ namespace UffTool.UffSections
         List<ParamToApplVarMapData> mappings;
         #endregion Fields
 
+        /// <summary>
+        /// Creates an empty mapping section
+        /// </summary>
+        public UffParToApplVarMapping()
+        {
+            sectionType = eUFFSectionType.UFFSEC_PAR_TO_APPLVAR_MAPPING;
+            Mappings = new List<ParamToApplVarMapData>();
+        }
+
         #region Properties
 
         #region Mappings

@@ -17,6 +17,13 @@ namespace UffTool.UffSections
         List<string> libraries;
         #endregion
 
+        public UffApplLibData()
+        {
+            sectionType = eUFFSectionType.UFFSEC_APPL_LIB_DATA;
+            entries = new List<short[]>();
+            Libraries = new List<string>();
+        }
+
         #region properties
         public int Count
         {

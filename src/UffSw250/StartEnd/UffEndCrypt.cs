@@ -8,6 +8,11 @@ namespace UffTool.Sections
 	{
 		private List<uint> buffer = null;
 
+		public UffEndCrypt()
+		{
+			this.sectionType = eUFFSectionType.UFFSEC_END_CRYPT;
+		}
+
 		public override string NodeName
 		{
 			get

@@ -8,6 +8,11 @@ namespace UffTool.Sections
 	{
 		private List<uint> buffer = null;
 
+		public UffStartCrypt()
+		{
+			this.sectionType = eUFFSectionType.UFFSEC_START_CRYPT;
+		}
+
 		public void SetBaseData()
 		{
 			this.ClientData = new uint[this.buffer.Count];

@@ -17,6 +17,33 @@ namespace UffTool.Elements
         /// </summary>
         protected string MyInfo;
         /// <summary>
+        /// De-serialization constructor
+        /// </summary>
+        public CLimitFloat()
+        {
+            SetType(UffSections.eElementType.CLimitFloat);
+        }
+        /// <summary>
+        /// Creates a floating point limit
+        /// </summary>
+        public CLimitFloat(ushort parAmount, UInt32 min, UInt32 max, ushort[] parIdx)
+            : this(UffSections.eElementType.CLimitFloat, parAmount, min, max, parIdx)
+        {
+            FillData();
+        }
+        /// <summary>
+        /// Sets the fields of a limit of the given type and allocates its data
+        /// </summary>
+        protected CLimitFloat(UffSections.eElementType type, ushort parAmount, UInt32 min, UInt32 max, ushort[] parIdx)
+        {
+            SetType(type);
+            ParAmount = parAmount;
+            Min = min;
+            Max = max;
+            ParIdx = parIdx;
+            AllocData(parAmount);
+        }
+        /// <summary>
         /// Number of params to the CLimitFloat function
         /// </summary>
         public ushort ParAmount

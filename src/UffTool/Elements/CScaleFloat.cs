@@ -17,6 +17,26 @@ namespace UffTool.Elements
         private ushort[]    FParIdx;
 
         //------------------------------------------
+        public CScaleFloat()
+        {
+            SetType(UffSections.eElementType.CScaleFloat);
+        }
+
+        public CScaleFloat(ushort dispTypeUnit, uint int2ExtMul32, uint ext2IntMul32, uint int2ExtMul16, uint ext2IntMul16,
+            ushort parAmount, ushort[] parIdx) : this()
+        {
+            DispTypeUnit = dispTypeUnit;
+            Int2ExtMul32 = int2ExtMul32;
+            Ext2IntMul32 = ext2IntMul32;
+            Int2ExtMul16 = int2ExtMul16;
+            Ext2IntMul16 = ext2IntMul16;
+            ParAmount = parAmount;
+            ParIdx = parIdx;
+            AllocData(parAmount);
+            FillData();
+        }
+
+        //------------------------------------------
         public ushort DispTypeUnit
         { 
             get {return FDispTypeUnit;}

@@ -62,6 +62,26 @@ namespace UffTool.Elements {
             set { m_Ext2IntMul16 = value; }
         }
         /// <summary>
+        /// De-serialization constructor.
+        /// </summary>
+        public FloatingPoint() {
+            SetType(UffSections.eElementType.FloatingPoint);
+        }
+
+        /// <summary>
+        /// Creates a floating point parameter.
+        /// </summary>
+        public FloatingPoint(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort dispTypeUnit,
+            uint defaultVal, uint min, uint max, uint int2ExtMul32, uint ext2IntMul32, uint int2ExtMul16, uint ext2IntMul16)
+            : base(UffSections.eElementType.FloatingPoint, intVarMemCr, parIdx, flags, varOffset, dispTypeUnit, defaultVal, min, max) {
+            Int2ExtMul32 = int2ExtMul32;
+            Ext2IntMul32 = ext2IntMul32;
+            Int2ExtMul16 = int2ExtMul16;
+            Ext2IntMul16 = ext2IntMul16;
+            FillData();
+        }
+
+        /// <summary>
         /// Gets the node name clear text
         /// </summary>
         public override string NodeName {

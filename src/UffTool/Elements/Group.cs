@@ -28,6 +28,22 @@ namespace UffTool.Elements
         public BitArray Flags { get { return _flags; } set { _flags = value; } }
         //-----------------------
 
+        public Group()
+        {
+            SetType(UffSections.eElementType.Group);
+        }
+
+        public Group(ushort parAmount, ushort groupIndex, ushort firstPar, uint flags) : this()
+        {
+            ParAmount = parAmount;
+            Index = groupIndex;
+            FirstParam = firstPar;
+            this.flags = flags;
+            Flags = new BitArray(BitConverter.GetBytes(flags));
+            AllocData(0);
+            FillData();
+        }
+
         public override void DeSerialize(BinaryReader r)
         {
             //---------Flags---------

@@ -23,6 +23,22 @@ namespace UffTool.Elements
         public uint FWPostOffsetBG { get => FW_PostOffsetBG; set => FW_PostOffsetBG = value; }
         public ushort[] ParIdx { get => parIdx; set => parIdx = value; }
 
+        public Hook()
+        {
+            SetType(UffSections.eElementType.Hook);
+        }
+
+        public Hook(ushort parAmount, uint fwPreOffset, uint fwPostOffsetTL, uint fwPostOffsetBG, ushort[] parIdx) : this()
+        {
+            ParAmount = parAmount;
+            FWPreOffset = fwPreOffset;
+            FWPostOffsetTL = fwPostOffsetTL;
+            FWPostOffsetBG = fwPostOffsetBG;
+            ParIdx = parIdx;
+            AllocData(parAmount);
+            FillData();
+        }
+
         public override void DeSerialize(BinaryReader r)
         {
             //Read Bits

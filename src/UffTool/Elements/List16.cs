@@ -16,6 +16,27 @@ namespace UffTool.Elements
     private ushort[] m_parameterIndices;
 
     /// <summary>
+    /// De-serialization constructor
+    /// </summary>
+    public List16()
+    {
+      SetType(UffSections.eElementType.List16);
+    }
+
+    /// <summary>
+    /// Creates a list of ushort values and parameter indices
+    /// </summary>
+    public List16(ushort valueAmount, ushort parAmount, ushort[] values, ushort[] parIdx) : this()
+    {
+      ValueAmount = valueAmount;
+      ParameterAmount = parAmount;
+      Values = values;
+      ParIdx = parIdx;
+      AllocData(valueAmount + parAmount);
+      SerializeContent();
+    }
+
+    /// <summary>
     /// Amount of values in list
     /// </summary>
     /// <remarks>Valid values 0 .. 65535</remarks>

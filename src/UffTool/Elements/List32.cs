@@ -136,6 +136,18 @@ namespace UffTool.Elements
             SetType(UffSections.eElementType.List32);
         }
         /// <summary>
+        /// Creates a list of uint values and parameter indices
+        /// </summary>
+        public List32(ushort valueAmount, ushort parAmount, uint[] values, ushort[] parIdx) : this()
+        {
+            ValueAmount = valueAmount;
+            ParameterAmount = parAmount;
+            Values = values;
+            ParIdx = parIdx;
+            AllocData(valueAmount * 2 + parAmount);
+            SerializeMe();
+        }
+        /// <summary>
         /// Node Info
         /// </summary>
         public override string NodeInfo

@@ -4,6 +4,12 @@ namespace UffTool.Elements
 {
     public class ReadyElem : ElemHeader
     {
+        public ReadyElem()
+        {
+            SetType(UffSections.eElementType.Ready);
+            Data = new UInt32[] { (UInt32)Type | (UInt32)Size << 16 };
+        }
+
         private UInt32[] _data;
         public UInt32[] Data
         {
@@ -13,7 +19,7 @@ namespace UffTool.Elements
 
         public override String NodeName
         {
-            get { return UnixSignals.TTable.TykeU.TykeU_Tyke(2952); }
+            get { return tl(2952); }
         }
 
         public override String NodeInfo
@@ -27,6 +33,12 @@ namespace UffTool.Elements
 
     public class ResetElem : ElemHeader
     {
+        public ResetElem()
+        {
+            SetType(UffSections.eElementType.Reset);
+            Data = new UInt32[] { (UInt32)Type | (UInt32)Size << 16 };
+        }
+
         private UInt32[] _data;
         public UInt32[] Data
         {
@@ -36,7 +48,7 @@ namespace UffTool.Elements
 
         public override String NodeName
         {
-            get { return UnixSignals.TTable.TykeU.TykeU_Tyke(2966); }
+            get { return tl(2966); }
         }
 
         public override String NodeInfo

@@ -15,6 +15,18 @@ namespace UffTool.Elements
        
 
 
+        public Par16BitC()
+        {
+            SetType(UffSections.eElementType.Par16BitC);
+        }
+
+        public Par16BitC(UInt16 intVarMemCr, UInt16 parIdx, UInt32 flags, UInt32 varOffset, UInt16 defaultVal)
+            : base(UffSections.eElementType.Par16BitC, intVarMemCr, parIdx, flags, varOffset)
+        {
+            Default = defaultVal;
+            ReadStuff();
+        }
+
         private void ReadStuff()
         {
             int i=0;
@@ -54,14 +66,14 @@ namespace UffTool.Elements
         {
             Int32 i = 1;
             
-            MyInfo = GetFirst4Fields(ref i, Data) + Environment.NewLine + UnixSignals.TTable.TykeU.TykeU_Tyke(348) +
+            MyInfo = GetFirst4Fields(ref i, Data) + Environment.NewLine + tl(348) +
                 Default;
         }
 
 
         public override String NodeName
         {
-            get { return UnixSignals.TTable.TykeU.TykeU_Tyke(2912); }
+            get { return tl(2912); }
         }
     }
 }

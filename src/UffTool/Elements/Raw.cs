@@ -43,6 +43,31 @@ namespace UffTool.Elements
         }
 
 
+        public Raw32()
+        {
+            SetType(UffSections.eElementType.Raw32);
+        }
+
+        public Raw32(UInt16 intVarMemCr, UInt16 parIdx, UInt32 flags, UInt32 varOffset)
+            : this(UffSections.eElementType.Raw32, intVarMemCr, parIdx, flags, varOffset)
+        {
+        }
+
+        protected Raw32(UffSections.eElementType type, UInt16 intVarMemCr, UInt16 parIdx, UInt32 flags, UInt32 varOffset)
+        {
+            CheckParIdx(parIdx);
+            SetType(type);
+            IntVarMemCr = intVarMemCr;
+            ParIdx = parIdx;
+            this.flags = flags;
+            Flags = new BitArray(BitConverter.GetBytes(flags));
+            VarOffset = varOffset;
+            ParamIndex = GetParIndex(parIdx);
+            Group = GetGroup(parIdx);
+            AllocData(0);
+            FillData();
+        }
+
         protected void FillData()
         {
             int i = 0;
@@ -61,7 +86,7 @@ namespace UffTool.Elements
 
         public override String NodeName
         {
-            get { return UnixSignals.TTable.TykeU.TykeU_Tyke(2898); }
+            get { return tl(2898); }
         }
         public override String NodeInfo
         {

@@ -7,7 +7,7 @@ namespace UffTool.Elements
     public class VirtualReal : ElemHeader
     {
         protected ushort ParIdx;
-        uint flags32;
+        protected uint flags32;
         string info;
         ushort intVarMemCr;
         byte paramIndex;
@@ -20,6 +20,49 @@ namespace UffTool.Elements
         uint max;
         uint int2ExtMul32;
         uint int2ExtDiv32;
+
+        /// <summary>
+        /// De-serialization constructor.
+        /// </summary>
+        public VirtualReal()
+        {
+            SetType(UffSections.eElementType.VirtualReal);
+        }
+
+        /// <summary>
+        /// Creates a virtual real parameter.
+        /// </summary>
+        public VirtualReal(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort dispTypeUnit, uint defaultVal,
+            uint min, uint max, uint int2ExtMul32, uint int2ExtDiv32)
+            : this(UffSections.eElementType.VirtualReal, intVarMemCr, parIdx, flags, varOffset, dispTypeUnit, defaultVal, min, max,
+                int2ExtMul32, int2ExtDiv32)
+        {
+            FillData();
+        }
+
+        /// <summary>
+        /// Sets the fields of a virtual real parameter of the given type and allocates its data.
+        /// </summary>
+        protected VirtualReal(UffSections.eElementType type, ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset,
+            ushort dispTypeUnit, uint defaultVal, uint min, uint max, uint int2ExtMul32, uint int2ExtDiv32)
+        {
+            CheckParIdx(parIdx);
+            SetType(type);
+            IntVarMemCr = intVarMemCr;
+            ParIdx = parIdx;
+            flags32 = flags;
+            Flags = new BitArray(BitConverter.GetBytes(flags));
+            VarOffset = varOffset;
+            DispTypeUnit = dispTypeUnit;
+            Default = defaultVal;
+            Min = min;
+            Max = max;
+            Int2ExtMul32 = int2ExtMul32;
+            Int2ExtDiv32 = int2ExtDiv32;
+            ParamIndex = GetParIndex(parIdx);
+            Group = GetGroup(parIdx);
+            AllocData(0);
+        }
 
         /// <summary>
         /// Get/Set the Object Integer or VarMemCr Index
@@ -261,7 +304,7 @@ namespace UffTool.Elements
             (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return Address.NameTable.GetAddressByEscapedNumber(3002);
+                return tl(3002);
             }
         }
 
@@ -303,8 +346,8 @@ namespace UffTool.Elements
         {
             int i = 0;
             info = GetFirst9Fields(ref i, Data) + Environment.NewLine + 
-                Address.NameTable.GetAddressByEscapedNumber(1602) + Data[++i] + Environment.NewLine +
-                Address.NameTable.GetAddressByEscapedNumber(1976) + Data[++i];
+                tl(1602) + Data[++i] + Environment.NewLine +
+                tl(1976) + Data[++i];
         }
     }
 }

@@ -5,10 +5,30 @@ namespace UffTool.Elements
 {
     public class VirtualReal16 : VirtualReal
     {
-        uint flags32;
         string info;
         uint int2ExtMul16;
         uint int2ExtDiv16;
+
+        /// <summary>
+        /// De-serialization constructor.
+        /// </summary>
+        public VirtualReal16()
+        {
+            SetType(UffSections.eElementType.VirtualReal16);
+        }
+
+        /// <summary>
+        /// Creates a virtual real parameter with 16-bit scaling.
+        /// </summary>
+        public VirtualReal16(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort dispTypeUnit, uint defaultVal,
+            uint min, uint max, uint int2ExtMul32, uint int2ExtDiv32, uint int2ExtMul16, uint int2ExtDiv16)
+            : base(UffSections.eElementType.VirtualReal16, intVarMemCr, parIdx, flags, varOffset, dispTypeUnit, defaultVal, min, max,
+                int2ExtMul32, int2ExtDiv32)
+        {
+            Int2ExtMul16 = int2ExtMul16;
+            Int2ExtDiv16 = int2ExtDiv16;
+            FillData();
+        }
 
         /// <summary>
         /// Get/Set the Internal-To-External 16-Bits Multiplier
@@ -91,7 +111,7 @@ namespace UffTool.Elements
             (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return Address.NameTable.GetAddressByEscapedNumber(3030);
+                return tl(3030);
             }
         }
 
@@ -111,10 +131,10 @@ namespace UffTool.Elements
         {
             int i = 0;
             info = GetFirst9Fields(ref i, Data) + Environment.NewLine +
-                Address.NameTable.GetAddressByEscapedNumber(1602) + Int2ExtMul32 + Environment.NewLine +
-                Address.NameTable.GetAddressByEscapedNumber(1976) + Int2ExtDiv32 + Environment.NewLine + 
-                Address.NameTable.GetAddressByEscapedNumber(1666) + Int2ExtMul16 + Environment.NewLine +
-                Address.NameTable.GetAddressByEscapedNumber(2008) + Int2ExtDiv16;
+                tl(1602) + Int2ExtMul32 + Environment.NewLine +
+                tl(1976) + Int2ExtDiv32 + Environment.NewLine + 
+                tl(1666) + Int2ExtMul16 + Environment.NewLine +
+                tl(2008) + Int2ExtDiv16;
         }
     }
 }

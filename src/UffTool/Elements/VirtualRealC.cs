@@ -12,6 +12,42 @@ namespace UffTool.Elements
     public class VirtualRealC : ElemHeader
     {
         /// <summary>
+        /// De-serialization constructor.
+        /// </summary>
+        public VirtualRealC()
+        {
+            SetType(UffSections.eElementType.VirtualRealC);
+        }
+
+        /// <summary>
+        /// Creates a compact virtual real parameter.
+        /// </summary>
+        public VirtualRealC(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, uint defaultVal)
+            : this(UffSections.eElementType.VirtualRealC, intVarMemCr, parIdx, flags, varOffset, defaultVal)
+        {
+        }
+
+        /// <summary>
+        /// Creates a compact parameter of the given type.
+        /// </summary>
+        protected VirtualRealC(UffSections.eElementType type, ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset,
+            uint defaultVal)
+        {
+            CheckParIdx(parIdx);
+            SetType(type);
+            IntVarMemCr = intVarMemCr;
+            ParIdx = parIdx;
+            this.flags = flags;
+            Flags = new BitArray(BitConverter.GetBytes(flags));
+            VarOffset = varOffset;
+            Default = defaultVal;
+            ParamIndex = ElemHeader.GetParIndex(parIdx);
+            Group = ElemHeader.GetGroup(parIdx);
+            AllocData(0);
+            FillData();
+        }
+
+        /// <summary>
         /// IntVarMemCr
         /// </summary>
         public ushort IntVarMemCr
@@ -112,7 +148,7 @@ namespace UffTool.Elements
         {
             get
             {
-                return base.NodeName;
+                return "VirtualRealC";
             }
         }
 

@@ -106,6 +106,12 @@ namespace UffTool.UffSections
         #endregion
 
         #region Constructor
+        public UffAbsMemory()
+        {
+            this.sectionType = eUFFSectionType.UFFSEC_ABS_MEMORY;
+            this.Data = new List<ushort>();
+        }
+
         public UffAbsMemory(uint target, uint startAddress, uint dataSizeU16, List<ushort> data)
             : this()
         {

@@ -57,12 +57,12 @@ namespace UffTool.UffSections
         public UInt32 DeviceId { get; set; }
         public UInt32 DeviceVer { get; set; }
 
-        public void UffApplInfo(byte applicationType)
+        public UffAppInfo(ApplType applicationType, UInt32 deviceId, UInt32 deviceVer)
         {
             sectionType = eUFFSectionType.UFFSEC_APPL_INFO;
             Header = new ApplInfoHeader((uint)applicationType);
-            DeviceId = 0;
-            DeviceVer = 0;
+            DeviceId = deviceId;
+            DeviceVer = deviceVer;
         }
 
         public override void DeSerialize(BinaryReader reader)

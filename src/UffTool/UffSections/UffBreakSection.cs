@@ -1,10 +1,14 @@
-using Eureka.Common.UtilFunctions;
 
 
 namespace UffTool.UffSections
 {
   public class UffBreakSection : UFFBase
   {
+   public UffBreakSection()
+   {
+     sectionType = eUFFSectionType.UFFSEC_BREAK_EXECUTION;
+   }
+
    public override string NodeName
    {
      get

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Collections.Generic;
-using Eureka.Common.UtilFunctions;
 
 namespace UffTool.UffSections
 {
@@ -10,6 +9,12 @@ namespace UffTool.UffSections
      public class UffFATimeLevels : UFFBase
    {
        public List<TimeLevel> TimeLevels { get;private set; }
+
+       public UffFATimeLevels()
+       {
+           sectionType = eUFFSectionType.UFFSEC_FA_TIMELEVELS;
+           TimeLevels = new List<TimeLevel>();
+       }
 
        public eUffSecRetVal Add(UInt32 id,UInt32 interval,UInt32 opening_id)
        {
@@ -78,6 +83,10 @@ namespace UffTool.UffSections
 
    public class UffApplTimeLevels : UffFATimeLevels
    {
+       public UffApplTimeLevels()
+       {
+           sectionType = eUFFSectionType.UFFSEC_APPL_TIMELEVELS;
+       }
 
    }
 }

@@ -11,6 +11,13 @@ namespace UffTool.UffSections
     public class UffGenericDataContainer : UFFBase
     {
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public UffGenericDataContainer()
+        {
+            sectionType = eUFFSectionType.UFFSEC_GENERIC_CONTAINER;
+            Data = new GenericData();
+        }
+
         public IGenericData Data
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -35,7 +42,7 @@ namespace UffTool.UffSections
             {
                 throw new InvalidDataException("unkown UffSectionDataType " + i);
             }
-            (Data as GenericData).Derialize(reader);
+            (Data as GenericData).Derialize(new BinaryReader(new MemoryStream(reader.ReadBytes((int)(UFFBase.sectionSize - 3) * 4 - 2))));
             UpdateClientData();
             base.DeSerialize(reader);
         }

@@ -9,6 +9,24 @@ namespace UffTool.UffSections {
         private int m_HdrSectionSize;
 
         /// <summary>
+        /// Creates an empty header section
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public UffHeaderSection() {
+            this.sectionType = eUFFSectionType.UFFSEC_UFF_HEADER;
+            this.m_UffVersion = new List<uint>();
+        }
+
+        /// <summary>
+        /// Creates a header section for a file of the given section count
+        /// </summary>
+        /// <param name="sectionCountInFile">Amount of sections in the file, the header included</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public UffHeaderSection(uint sectionCountInFile) : this() {
+            this.SectionCountInFile = sectionCountInFile;
+        }
+
+        /// <summary>
         /// Size of the header section
         /// </summary>
         public int HdrSectionSize {

@@ -9,6 +9,16 @@ namespace UffTool.UffSections {
         private uint m_IfSectionId; // ID that points to an if starting section
 
         /// <summary>
+        /// Creates the end section of the IF section with the given id
+        /// </summary>
+        /// <param name="ifSectionId">ID of the if starting section</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public UffIfEndSection(uint ifSectionId) {
+            this.sectionType = eUFFSectionType.UFFSEC_IF_END;
+            this.m_IfSectionId = ifSectionId;
+        }
+
+        /// <summary>
         /// ID that points to an if starting section
         /// </summary>
         public uint IfSectionId {

@@ -22,6 +22,15 @@ namespace UffTool.UffSections {
         }
 
         /// <summary>
+        /// Creates an IF section with the next running IF section id
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public UffIfSection() {
+            this.sectionType = eUFFSectionType.UFFSEC_IF;
+            this.m_IfSectionId = ++m_IfSecId;
+        }
+
+        /// <summary>
         /// Reset the if section id
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -21,6 +21,18 @@ namespace UffTool.UffSections
         public List<ListRemoveElement> ListRemoveElements;
 
         /// <summary>
+        /// Creates an empty list removal section
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public UffParListRemove(bool stopIfError)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PAR_LIST_REMOVE;
+            mParamList = new List<uint>();
+            ListRemoveElements = new List<ListRemoveElement>();
+            StopIfError = stopIfError;
+        }
+
+        /// <summary>
         /// Value Parser Will Stop on this Section if Error Occured
         /// </summary>
         public bool StopIfError

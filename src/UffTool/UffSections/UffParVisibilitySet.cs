@@ -62,6 +62,23 @@ namespace UffTool.UffSections
 
 
         /// <summary>
+        /// Creates an empty visibility set section for the given level and file type.
+        /// </summary>
+        /// <param name="level">The usage level of the file.</param>
+        /// <param name="applicationType">The OEM app file type.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public UffParVisibilitySet(FileLevel level, FileApplicationType applicationType)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PAR_VISIBILITY_SET;
+            visibilitySetDefs = new List<ExtraDefinitionVisibilitySet>();
+            visibilityLevel = level;
+            fileApplicationType = applicationType;
+            viewSetIndexBitfield = new BitArray(32);
+            activeSet1IndexBitset = new BitArray(32);
+            activeSet2MacroIndexBitset = new BitArray(32);
+        }
+
+        /// <summary>
         /// Add a set defintion to specify same definitions in many different sets. When the 
         /// specified PassCode is in one of the visible menu, the specified set number
         /// will also be visible. Each visible set referenced by the MoveFromSets are hard

@@ -16,6 +16,23 @@ namespace UffTool.UffSections
 
 
 
+        public UffParameterDisclist(byte paramIndex, byte groupIndex, eEntryType type, byte uffSource)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PARAMETER_DISCLIST;
+            ParamIndex = paramIndex;
+            GroupIndex = groupIndex;
+            Type = type;
+            UffSource = uffSource;
+            if (IsUnsigned)
+            {
+                DataUInt32 = new Queue<uint>();
+            }
+            else
+            {
+                DataInt32 = new Queue<int>();
+            }
+        }
+
         /* Properties */
         public Queue<uint> DataUInt32 { get; set; }
         public Queue<int> DataInt32 { get; set; }
@@ -25,6 +42,7 @@ namespace UffTool.UffSections
         public byte GroupIndex { get; set; }
         public eEntryType Type { get; set; }
         public byte UffSource { get; set; }
+        private bool IsUnsigned => Type == eEntryType.Type_uint32 || Type == eEntryType.Type_uint16;
 
 
         /* Serialize/Deserialize */
@@ -199,7 +217,8 @@ namespace UffTool.UffSections
         {
             int size = header.Length;
             int index = 0;
-            if (DataUInt32 != null)
+            header[0] = (uint)(ParamIndex | GroupIndex << 8 | (byte)Type << 16 | UffSource << 24);
+            if (IsUnsigned)
             {
                 size = (size + DataUInt32.Count);
                 ClientData = new uint[size];

@@ -12,6 +12,20 @@ namespace UffTool.UffSections
 
         public enum flagSectType { group_attr, par_attr };
 
+        /// <summary>
+        /// Creates an empty flag section; attributes above 63 flag parameters, the others groups.
+        /// </summary>
+        /// <param name="attribute">The attribute.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public UffParFlag(FlagAttribute attribute)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PAR_FLAG;
+            Attribute = attribute;
+            GroupIds = new List<byte>();
+            ParamIds = new List<byte>();
+            FlagSectType = (byte)attribute > 63 ? flagSectType.par_attr : flagSectType.group_attr;
+        }
+
         #region Properties
         /// <summary>
         /// Gets or sets the attribute.

@@ -19,6 +19,19 @@ namespace UffTool.UffSections
 
 
         /// <summary>
+        /// create the section with its values
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public UffSafetyParamVersion(int templateVersion, DateTime dateAndTime, int version, string userName)
+        {
+            sectionType = eUFFSectionType.UFFSEC_SAFETY_PARAM_VERSION;
+            TemplateVersion = templateVersion;
+            DateAndTime = dateAndTime;
+            Version = version;
+            InitUserName(userName);
+        }
+
+        /// <summary>
         /// 模板版本
         /// </summary>
         public int TemplateVersion { [MethodImpl(MethodImplOptions.NoInlining)]get => templateVersion; [MethodImpl(MethodImplOptions.NoInlining)]set => templateVersion = value; }

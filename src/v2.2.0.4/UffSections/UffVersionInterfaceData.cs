@@ -101,6 +101,15 @@ namespace UffTool.UffSections
 
         #endregion
 
+        /// <summary>
+        /// Creates an empty version interface data section
+        /// </summary>
+        /// <param name="sectionSize"></param>
+        public UffVersionInterfaceData(uint sectionSize)
+        {
+            InitializeDerivedUFFInfo();
+        }
+
         #region public data memebers
         /// <summary>
         /// 3 UINT –

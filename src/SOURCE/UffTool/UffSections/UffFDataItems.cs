@@ -15,7 +15,8 @@ namespace UffTool.UffSections
         #region Constructor
         public UffFDataItems()
         {
-
+            sectionType = eUFFSectionType.UFFSEC_FDATA_ITEMS;
+            FaultDataItems = new List<FaultDataItem>();
         }
         #endregion
 

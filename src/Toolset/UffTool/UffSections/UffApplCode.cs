@@ -8,6 +8,16 @@ namespace UffTool.UffSections
 {
 	public class UffApplCode : UFFBase
 	{
+		public UffApplCode(short processorType, short processorRev, int applCodeSize, int codeBlockIndex, int[] applCode)
+		{
+			sectionType = eUFFSectionType.UFFSEC_APPL_CODE;
+			ProcessorType = processorType;
+			ProcessorRev = processorRev;
+			ApplCodeSize = applCodeSize;
+			CodeBlockIndex = codeBlockIndex;
+			ApplCode = applCode;
+		}
+
 		public int CodeBlockIndex
 		{
 			get;

@@ -211,6 +211,17 @@ namespace UffTool.UffSections
         #endregion PROPERTIES
         #region METHODS
 
+        /// <summary>
+        /// Creates an empty version check section
+        /// </summary>
+        public UffVersionInterfaceCheck()
+        {
+            sectionType = eUFFSectionType.UFFSEC_VERSION_INTERFACE_CHECK;
+            m_rgRawClientData = new int[2];
+            Data = new uint[3];
+            m_iClientDataCount = 5;
+        }
+
         internal void ParseVersion(string ver)
         {
             try

@@ -58,6 +58,20 @@ namespace UffTool.UffSections
         // --- Public methods ---
 
         /// <summary>
+        /// Creates an empty parameter store section
+        /// </summary>
+        /// <param name="function">function field (FUNC_...)</param>
+        /// <param name="uffSource">source field</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public UffParameterStoreSection(byte function, byte uffSource)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PARAMETER_STORE;
+            ParameterHeader = new ParameterStoreHeader(function, uffSource);
+            ParameterList = new List<ParameterStoreData>();
+            SectionLength = 1;
+        }
+
+        /// <summary>
         /// Returns the source field of the section
         /// </summary>
         public byte UffSource

@@ -13,6 +13,11 @@ namespace UffTool.UffSections
             private set => paramValueItems = value;
         }
 
+        public UffParamFilePage()
+        {
+            sectionType = eUFFSectionType.UFFSEC_PARAMFILE_PAGE;
+        }
+
         public override void Serialize(System.IO.BinaryWriter writer)
         {
             ClientData = new uint[0];
@@ -43,6 +48,7 @@ namespace UffTool.UffSections
                 val = reader.ReadUInt32();
                 ParamValueItems.Add(new ParamFileValue(grp, idx, val));
             }
+            reader.BaseStream.Position = pos + paramVarCount * 4;
 
             ClientData = paramDescs.ToArray();
 

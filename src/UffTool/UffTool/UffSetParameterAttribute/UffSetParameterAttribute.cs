@@ -19,6 +19,15 @@ namespace UffTool.UffSections
 
         public List<ushort> ListOfParameters { get; private set; }
 
+        public UffSetParameterAttribute(SetParAttributeType attribute, byte group, byte uffSource)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PARAMETER_ATTRIBUTE;
+            Attribute = attribute;
+            Group = group;
+            UffSource = uffSource;
+            ListOfParameters = new List<ushort>();
+        }
+
         public bool AddParameter(ushort paramId)
         {
             if ((byte)Attribute <= 7)

@@ -5,6 +5,17 @@ namespace UffTool.Elements
 {
     public class CLimit16 : CLimitFloat
     {
+        public CLimit16()
+        {
+            SetType(UffSections.eElementType.CLimit16);
+        }
+
+        public CLimit16(uint min, uint max, ushort parAmount, ushort[] parIdx)
+            : base(UffSections.eElementType.CLimit16, parAmount, min, max, parIdx)
+        {
+            FillData();
+        }
+
         //----------------------------------------------------------------
         protected override void FillData()
         {

@@ -19,6 +19,20 @@ namespace UffTool.Elements
         protected string MyInfo;
 
         //----------------------------------------------------------------
+        public CScaleFw(eElementType type)
+        {
+            SetType(type);
+        }
+        //----------------------------------------------------------------
+        public CScaleFw(ushort targets, ushort srcParIdx, ushort[] tgtParIdx, eElementType type) : this(type)
+        {
+            Targets = targets;
+            SrcParIdx = srcParIdx;
+            TgtParIdx = tgtParIdx;
+            AllocData(targets);
+            FillData();
+        }
+        //----------------------------------------------------------------
         protected void FillData()
         {
             int i;

@@ -11,6 +11,19 @@ namespace UffTool.Elements
     private uint int2ExtMul32 = 0U;
     private uint ext2IntDiv32 = 0U;
 
+    public CScaleVirtReal32()
+    {
+      SetType(UffTool.UffSections.eElementType.CScaleVirtReal32);
+    }
+
+    public CScaleVirtReal32(ushort dispTypeUnit, uint int2ExtMul32, uint ext2IntDiv32, ushort parAmount, ushort[] parIdx)
+      : base(UffTool.UffSections.eElementType.CScaleVirtReal32, dispTypeUnit, parAmount, parIdx)
+    {
+      this.int2ExtMul32 = int2ExtMul32;
+      this.ext2IntDiv32 = ext2IntDiv32;
+      FillData();
+    }
+
     public uint Int2ExtMul32
     {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get => this.int2ExtMul32;

@@ -66,6 +66,29 @@ namespace UffTool.Elements
             set { _ActiveBitMask = value; }
         }
 
+        public PackedBool()
+        {
+            SetType(UffSections.eElementType.PackedBool);
+        }
+
+        public PackedBool(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort dispTypeUnit, ushort defaultVal,
+            ushort activeBitMask) : this()
+        {
+            CheckParIdx(parIdx);
+            IntVarMemCr = intVarMemCr;
+            ParIdx = parIdx;
+            this.flags = flags;
+            Flags = new BitArray(BitConverter.GetBytes(flags));
+            VarOffset = varOffset;
+            DispTypeUnit = dispTypeUnit;
+            Default = defaultVal;
+            ActiveBitMask = activeBitMask;
+            ParamIndex = GetParIndex(parIdx);
+            Group = GetGroup(parIdx);
+            AllocData(0);
+            Serialize();
+        }
+
         void Serialize()
         {
             int i = 0;

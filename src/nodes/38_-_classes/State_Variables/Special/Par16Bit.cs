@@ -7,6 +7,17 @@ namespace UffTool.Elements
 {
     public class Par16Bit : GenInt
     {
+        public Par16Bit()
+        {
+            SetType(UffSections.eElementType.Par16Bit);
+        }
+
+        public Par16Bit(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort dispTypeUnit, ushort defaultVal,
+            ushort min, ushort max)
+            : base(UffSections.eElementType.Par16Bit, intVarMemCr, parIdx, flags, varOffset, dispTypeUnit, defaultVal, min, max)
+        {
+            Serialize();
+        }
 
         public override void DeSerialize(System.IO.BinaryReader r)
         {
