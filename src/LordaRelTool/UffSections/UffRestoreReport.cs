@@ -81,6 +81,7 @@ namespace UffTool.UffSections
             // If activity is parameter handling, handle data differently
             ReadParameterInfo();
 
+            UpdateData();
             base.DeSerialize(reader);
         }
 
