@@ -40,6 +40,9 @@ namespace UffTool.Tests
             byte[] endWithoutIf = UffFiles.File(UffFiles.Section(eUFFSectionType.UFFSEC_IF_END, 1));
             Assert.Equal("Corrupted file", Assert.Throws<Exception>(() => UffFiles.Read(endWithoutIf, out _)).Message);
 
+            byte[] cutGroup = UffFiles.File(UffFiles.Section(eUFFSectionType.UFFSEC_PAR_GROUP_CREATE, 1));
+            Assert.StartsWith("UffParGroupCreate:", Assert.Throws<Exception>(() => UffFiles.Read(cutGroup, out _)).Message);
+
             byte[] unknownType = UffFiles.File(UffFiles.Section((eUFFSectionType)999));
             Assert.Throws<NotImplementedException>(() => UffFiles.Read(unknownType, out _));
         }
