@@ -69,7 +69,7 @@ namespace UffTool.Tests
             bool crcError = false;
             List<UFFBase> read = container.DeSerialize(new MemoryStream(UffFiles.Write(ifSection)), ref crcError);
 
-            Assert.StartsWith("UFFSEC_UFF_HEADER  Total sections: 4", container.GetHeaderSectionNode().Name);
+            Assert.Equal("UFFSEC_UFF_HEADER  Total sections: 4  Header size: 4", container.GetHeaderSectionNode().Name);
             UffTreeNode node = read[0].GetNode();
             Assert.Equal("UFFSEC_IF", node.Name);
             Assert.Equal("UFFSEC_BREAK_EXECUTION", node.ChildNodes[0].Name);

@@ -190,13 +190,17 @@ namespace UffTool.Tests
         public void RoundTripsVariableMappings()
         {
             UffParToApplVarMapping mapping = new UffParToApplVarMapping();
-            mapping.AddMapping(1, 2, 4, 6, -100, 3, MapDirection.ReadFromVariable, MapType.UserTriggered, 5);
+            mapping.AddMapping(1, 2, 4, 6, -100, 3, MapDirection.ReadFromVariable, MapType.UserTriggered, 31);
+            mapping.AddMapping(0, 0, 0, 0, 0, 0, 0, 0, -1);
+            mapping.AddMapping(0, 0, 0, 0, 0, 0, 0, 0, -3);
 
-            ParamToApplVarMapData back = ((UffParToApplVarMapping)UffFiles.RoundTrip(mapping)[0]).Mappings.Single();
+            List<ParamToApplVarMapData> read = ((UffParToApplVarMapping)UffFiles.RoundTrip(mapping)[0]).Mappings;
+            ParamToApplVarMapData back = read[0];
 
-            Assert.Equal(new object[] { (ushort)1, (ushort)2, (ushort)4, (ushort)6, -100, (ushort)3, MapDirection.ReadFromVariable, MapType.UserTriggered, 5 },
+            Assert.Equal(new object[] { (ushort)1, (ushort)2, (ushort)4, (ushort)6, -100, (ushort)3, MapDirection.ReadFromVariable, MapType.UserTriggered, 31 },
                 new object[] { back.Group, back.Parameter, back.VarSize, back.VarAreaIndex, back.VarOffset, back.ApplTaskId, back.MapDirection, back.MapType, back.BitNumber });
-            for (int i = 1; i < 124; i++)
+            Assert.Equal(new[] { -1, -3 }, read.Skip(1).Select(m => m.BitNumber));
+            for (int i = 3; i < 124; i++)
             {
                 mapping.AddMapping(0, 0, 0, 0, 0, 0, 0, 0, 0);
             }

@@ -78,7 +78,7 @@ namespace UffTool.UffSections
                 Int16 i16 = reader.ReadInt16();
                 pd.MapDirection = (MapDirection)Globals.GetBits(i16, 0, 1);
                 pd.MapType = (MapType)Globals.GetBits(i16, 1, 2);
-                pd.BitNumber = Globals.GetBits(i16, 3, 6);
+                pd.BitNumber = i16 >> 3;
                 Mappings.Add(pd);
             }
 

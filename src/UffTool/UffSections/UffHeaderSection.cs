@@ -80,7 +80,7 @@ namespace UffTool.UffSections {
         public override string NodeName {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get {
-                return eUFFSectionType.UFFSEC_UFF_HEADER.ToString() + "  Total sections: " + SectionCountInFile + "  Header size: ";
+                return eUFFSectionType.UFFSEC_UFF_HEADER.ToString() + "  Total sections: " + SectionCountInFile + "  Header size: " + HdrSectionSize;
             }
         }
 
