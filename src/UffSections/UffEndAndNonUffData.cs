@@ -74,11 +74,7 @@ namespace UffTool.UffSections
             }
         }
 
-        public UffEndAndNonUffData(bool compress) : this(compress, false)
-        {
-        }
-
-        public UffEndAndNonUffData(bool compress, bool keepRawPayload)
+        public UffEndAndNonUffData(bool compress, bool keepRawPayload = false)
         {
             sectionType = eUFFSectionType.UFFSEC_UFFEND_AND_GET_NONUFFDATA_FILEPOINTER;
             Compress = compress;

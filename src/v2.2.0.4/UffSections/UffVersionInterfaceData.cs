@@ -104,7 +104,7 @@ namespace UffTool.UffSections
         /// <summary>
         /// Creates an empty version interface data section
         /// </summary>
-        /// <param name="sectionSize"></param>
+        /// <param name="sectionSize">Size of the section read, not needed to create it</param>
         public UffVersionInterfaceData(uint sectionSize)
         {
             InitializeDerivedUFFInfo();
