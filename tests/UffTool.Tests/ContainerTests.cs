@@ -58,6 +58,7 @@ namespace UffTool.Tests
             UffFiles.Read(file, out bool crcError);
 
             Assert.True(crcError);
+            Assert.Throws<InvalidDataException>(() => new UffContainer().DeSerialize(new MemoryStream(file), noUncompress: true));
         }
 
         [Fact]

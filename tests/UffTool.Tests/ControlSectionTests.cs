@@ -42,12 +42,9 @@ namespace UffTool.Tests
             UffVersionInterfaceCheck check = new UffVersionInterfaceCheck
             {
                 VerData1CheckCmd = eCheckCmd.Equal, VerData3CheckCmd = eCheckCmd.GreaterOrEqual, ContinueUffExecutionOnError = true,
-                CheckOperationScope = eOperationScope.Both, VersionId = eVersionId.AQ3D, VerData2WarningCreated = eState.On,
-                VersionCheckingMethod = eVerCheckMethod.M2
+                CheckOperationScope = eOperationScope.Both, VerData2WarningCreated = eState.On, VersionCheckingMethod = eVerCheckMethod.M2
             };
-            check.Data[0] = 1;
-            check.Data[1] = 2;
-            check.Data[2] = 3;
+            check.ParseVersion("StiCheck_100.200.255");
             UffVersionInterfaceData data = new UffVersionInterfaceData(0)
             {
                 VerData1Status = eVersionDataStatus.Error, VerData2Status = eVersionDataStatus.Older, VerData3Status = eVersionDataStatus.VersionUnknown,
@@ -57,8 +54,8 @@ namespace UffTool.Tests
             List<UFFBase> read = UffFiles.RoundTrip(check, data);
 
             UffVersionInterfaceCheck checkBack = (UffVersionInterfaceCheck)read[0];
-            Assert.Equal(new object[] { eCheckCmd.Equal, eCheckCmd.None, eCheckCmd.GreaterOrEqual, true, false, eOperationScope.Both, eVersionId.AQ3D,
-                eState.Off, eState.On, eVerCheckMethod.M2, "AQ3D_1_2_3" },
+            Assert.Equal(new object[] { eCheckCmd.Equal, eCheckCmd.None, eCheckCmd.GreaterOrEqual, true, false, eOperationScope.Both, eVersionId.StiCheck,
+                eState.Off, eState.On, eVerCheckMethod.M2, "StiCheck_100_200_255" },
                 new object[] { checkBack.VerData1CheckCmd, checkBack.VerData2CheckCmd, checkBack.VerData3CheckCmd, checkBack.ContinueUffExecutionOnError,
                     checkBack.VersionCheckedWhenDataLoaded, checkBack.CheckOperationScope, checkBack.VersionId, checkBack.VerData2UffParsingCut,
                     checkBack.VerData2WarningCreated, checkBack.VersionCheckingMethod, checkBack.VersionStr });
@@ -90,6 +87,7 @@ namespace UffTool.Tests
             Assert.Equal(12, back.Version);
             Assert.Equal("Bob", back.UserName.TrimEnd('\0'));
             Assert.Contains("Version: 12", back.NodeInfo);
+            Assert.Throws<ArgumentException>(() => new UffSafetyParamVersion(3, DateTime.Now, 12, "NineChars"));
         }
 
         [Fact]

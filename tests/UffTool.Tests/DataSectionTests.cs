@@ -64,15 +64,15 @@ namespace UffTool.Tests
             report.AddData(0x0305 << 16 | 7);
             report.AddData(new[] { 8, 9 });
 
-            List<UFFBase> read = UffFiles.RoundTrip(faults, new UffAbsMemory(0x00010003, 0x1000, 2, new List<ushort> { 1, 2 }), report);
+            List<UFFBase> read = UffFiles.RoundTrip(faults, new UffAbsMemory(0x00010003, 0x1000, 3, new List<ushort> { 1, 2, 3 }), report);
 
             Assert.Equal(new short[] { 1, 2, 3, -1, -2, -3 },
                 ((UffFDataItems)read[0]).FaultDataItems.SelectMany(f => new[] { f.Id, f.Group, f.Parameter }));
             Assert.Equal(new[] { true, false }, ((UffFDataItems)read[0]).FaultDataItems.Select(f => f.LogDisplayInfoAlways));
             UffAbsMemory memory = (UffAbsMemory)read[1];
-            Assert.Equal(new object[] { 0x1000u, 2u, UffAbsMemory.eAbsMemDomain.ABS_ABSOLUTE_LIST, (ushort)1 },
+            Assert.Equal(new object[] { 0x1000u, 3u, UffAbsMemory.eAbsMemDomain.ABS_ABSOLUTE_LIST, (ushort)1 },
                 new object[] { memory.StartAddress, memory.DataSizeU16, memory.AbsMemDomain, memory.DataIncrement });
-            Assert.Equal(new ushort[] { 1, 2 }, memory.Data);
+            Assert.Equal(new ushort[] { 1, 2, 3, 0 }, memory.Data);
             UffRestoreReport reportBack = (UffRestoreReport)read[2];
             Assert.Equal(new[] { 0x0305 << 16 | 7, 8, 9 }, reportBack.Data);
             Assert.Equal(new byte[] { 3, 5, 3 }, new[] { reportBack.Group, reportBack.Index, reportBack.Header.DataCount });
@@ -143,6 +143,7 @@ namespace UffTool.Tests
             Assert.Equal(new[] { "[Group: 2, Index: 1, Value: 11223344]", "[Group: 4, Index: 3, Value: 55667788]" },
                 page.ParamValueItems.Select(p => p.ToString()));
             Assert.Equal("[Group: 9, Index: 6, Value: 0]", ((UffParamFilePage)read[1]).ParamValueItems[0].ToString());
+            Assert.Equal(UffFiles.File(first), UffFiles.Write(page));
         }
     }
 }

@@ -26,6 +26,9 @@ namespace UffTool.Tests
             ParameterStoreData second = back.ParameterData[1];
             Assert.Equal(new byte[] { 5, 6, 7, 8, 9 }, new[] { second.DataHeader.ParameterIndex, second.DataHeader.ParameterGroup,
                 second.DataHeader.ParameterSource, second.Unit, second.DisplayFormat });
+            second.DisplayFormat = 4;
+            second.Unit = 3;
+            Assert.Equal(new byte[] { 3, 4 }, new[] { second.Unit, second.DisplayFormat });
             Assert.Equal(new[] { eUFFSectionType.UFFSEC_PARAMETER_MAX, eUFFSectionType.UFFSEC_PARAMETER_MIN,
                 eUFFSectionType.UFFSEC_PARAMETER_REMOVE_SEL, eUFFSectionType.UFFSEC_SAFETY_PARAM_STORE }, read.Skip(1).Select(s => s.SectionType));
             Assert.Contains("Parameter Group 6, Index 5:", back.NodeInfo);
@@ -74,6 +77,8 @@ namespace UffTool.Tests
             Assert.Equal(eEntryType.Type_int32, ((UffParameterDisclist)read[1]).Type);
             Assert.Equal(new ushort[] { 300 }, ((UffParameterDisclist)read[2]).DataUInt16);
             Assert.Equal(new short[] { -3, 4 }, ((UffParameterDisclist)read[3]).DataInt16);
+            Assert.EndsWith(Environment.NewLine + "300" + Environment.NewLine, u16.NodeInfo);
+            Assert.EndsWith(Environment.NewLine + "-3" + Environment.NewLine + "4" + Environment.NewLine, i16.NodeInfo);
             UffParameterDiscListShared sharedBack = (UffParameterDiscListShared)read[4];
             Assert.Equal(new uint[] { 3 | 4 << 16 }, sharedBack.ParamData);
             Assert.Equal(new[] { uint.MaxValue }, sharedBack.DataUInt32);
@@ -90,15 +95,17 @@ namespace UffTool.Tests
             Assert.Equal(eUffSecRetVal.Ok, groups.AddGroup(3));
             Assert.Equal(eUffSecRetVal.Ok, groups.AddGroup(5));
             Assert.Equal(eUffSecRetVal.incorrect_flag_section_type, groups.AddParam(1));
-            UffParFlag parameters = new UffParFlag((FlagAttribute)64);
+            UffParFlag parameters = new UffParFlag((FlagAttribute)64, 7);
             Assert.Equal(eUffSecRetVal.incorrect_flag_section_type, parameters.AddGroup(1));
             Assert.Equal(eUffSecRetVal.Ok, parameters.AddParams(new byte[] { 1, 3 }));
             UffSafetyParFlag safety = new UffSafetyParFlag(FlagAttribute.group_unset_hd_menu);
             safety.AddGroup(1);
 
-            List<UFFBase> read = UffFiles.RoundTrip(groups, safety);
+            Assert.Equal("Group id : 7", parameters.GetNode().ChildNodes[1].Name);
+            List<UFFBase> read = UffFiles.RoundTrip(groups, safety, parameters);
             Assert.Equal(new byte[] { 3, 5 }, ((UffParFlag)read[0]).GroupIds);
             Assert.Equal(eUFFSectionType.UFFSEC_SAFETY_PARAM_FLAG, read[1].SectionType);
+            Assert.Equal(new byte[] { 7, 1, 3 }, ((UffParFlag)read[2]).GroupIds.Concat(((UffParFlag)read[2]).ParamIds));
 
             byte[] parameterFlags = UffFiles.File(UffFiles.Section(eUFFSectionType.UFFSEC_PAR_FLAG, 64 | 7 << 8 | 1 << 16, 0b101));
             UffParFlag parametersBack = (UffParFlag)UffFiles.Read(parameterFlags, out bool crcError)[0];
@@ -125,6 +132,7 @@ namespace UffTool.Tests
             Assert.Equal(new ushort[] { 3, 7 }, back.ListOfParameters);
             Assert.Equal(new byte[] { 4, 2 }, new[] { back.Group, back.UffSource });
             Assert.Equal(new ushort[] { 40 }, ((UffSetParameterAttribute)read[1]).ListOfParameters);
+            Assert.Equal(new[] { "UFFSEC_PARAMETER_ATTRIBUTE 1", "UFFSEC_PARAMETER_ATTRIBUTE 2" }, read.Select(s => s.NodeName));
         }
 
         [Fact]

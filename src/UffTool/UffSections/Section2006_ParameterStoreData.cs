@@ -46,13 +46,13 @@ namespace UffTool.UffSections
         public byte Unit // LSB of ValueFormat Info
         {
             get { return (byte)ValueFormatInfo; }
-            set { ValueFormatInfo = value; }
+            set { ValueFormatInfo = (ValueFormatInfo & ~0xFFu) | value; }
         }
 
         public byte DisplayFormat // 2nd LSB of ValueFormat Info
         {
             get { return (byte)(ValueFormatInfo >> 8); }
-            set { ValueFormatInfo |= (UInt32)(value << 8); }
+            set { ValueFormatInfo = (ValueFormatInfo & ~0xFF00u) | (UInt32)(value << 8); }
         }
 
         [Obsolete("This contructor is for testing purposes only")]

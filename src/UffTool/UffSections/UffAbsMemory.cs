@@ -168,6 +168,11 @@ namespace UffTool.UffSections
                     {
                         memoryWriter.Write(Data[i]);
                     }
+                    //  Data is stored in whole 32-bit words
+                    if (Data.Count % 2 != 0)
+                    {
+                        memoryWriter.Write((ushort)0);
+                    }
                     memory.Position = 0;
                     using (BinaryReader memoryReader = new BinaryReader(memory))
                     {

@@ -97,6 +97,7 @@ namespace UffTool.UffSections
         /// <param name="str">stream</param>
         /// <param name="noUncompress"></param>
         /// <returns>processed section list</returns>
+        /// <exception cref="InvalidDataException">a section's CRC does not match</exception>
         public List<UFFBase> DeSerialize(Stream str, bool noUncompress = false)
         {
             BinaryReader br = new BinaryReader(str);
@@ -115,6 +116,10 @@ namespace UffTool.UffSections
             int count = (int)this.Header.SectionCountInFile;
             crcFailed = (crc != this.Header.Crc);
             this.Sections = GenerateSectionTreeRec(count, br, ref crcFailed, noUncompress);
+            if (crcFailed)
+            {
+                throw new InvalidDataException("UffContainer: CRC error!");
+            }
 
             return this.Sections;
         }

@@ -145,15 +145,15 @@ namespace UffTool.UffSections
                     });
                     break;
                 case eEntryType.Type_int16:
-                    result = DataInt16.Aggregate(result, delegate (string text, short value)
+                    result = DataInt32.Aggregate(result, delegate (string text, int value)
                     {
-                        return text + value + Environment.NewLine;
+                        return text + (short)(value >> 16) + Environment.NewLine;
                     });
                     break;
                 case eEntryType.Type_uint16:
-                    result = DataUInt16.Aggregate(result, delegate (string text, ushort value)
+                    result = DataUInt32.Aggregate(result, delegate (string text, uint value)
                     {
-                        return text + value + Environment.NewLine;
+                        return text + (ushort)(value >> 16) + Environment.NewLine;
                     });
                     break;
                 case eEntryType.Type_int32:

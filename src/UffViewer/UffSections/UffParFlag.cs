@@ -16,14 +16,17 @@ namespace UffTool.UffSections
         /// Creates an empty flag section; attributes above 63 flag parameters, the others groups.
         /// </summary>
         /// <param name="attribute">The attribute.</param>
+        /// <param name="group">The group of the parameters of a parameter flag section.</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public UffParFlag(FlagAttribute attribute)
+        public UffParFlag(FlagAttribute attribute, byte group = 0)
         {
             sectionType = eUFFSectionType.UFFSEC_PAR_FLAG;
             Attribute = attribute;
             GroupIds = new List<byte>();
             ParamIds = new List<byte>();
             FlagSectType = (byte)attribute > 63 ? flagSectType.par_attr : flagSectType.group_attr;
+            if (FlagSectType == flagSectType.par_attr)
+                GroupIds.Add(group);
         }
 
         #region Properties

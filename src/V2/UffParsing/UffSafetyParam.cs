@@ -175,7 +175,7 @@ namespace UffTool.UffSections
             //序列化之前初始化写入到内存中
             if (v.Length >= 9)
             {
-                return;
+                throw new ArgumentException(@"客户名称超长：" + v);
             }
 
             var charIndex = 0;

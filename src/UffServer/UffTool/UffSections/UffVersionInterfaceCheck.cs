@@ -246,7 +246,7 @@ namespace UffTool.UffSections
                 foreach (var member in Enum.GetValues(typeof(eVersionId)))
                 {
                     // check all id-s, get the corresponing version
-                    if (tempStr == (member).ToString())
+                    if (tempStr == member.ToString().ToUpper() || tempStr == "UFF" + member.ToString().ToUpper())
                     {
 
                         VersionId = ((eVersionId)member);
@@ -259,7 +259,7 @@ namespace UffTool.UffSections
                 if (!verfound)
                     throw new ArgumentException("Invalid id - " + ver);
 
-                if (words[nrOfVersData].Length < 11)
+                if (words[nrOfVersData].Length <= 11)
                 {
                     if (words[nrOfVersData].Where(b => b == '.').Count() >= 3)
                     {

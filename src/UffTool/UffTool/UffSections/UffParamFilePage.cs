@@ -20,7 +20,7 @@ namespace UffTool.UffSections
 
         public override void Serialize(System.IO.BinaryWriter writer)
         {
-            ClientData = new uint[0];
+            ClientData = ClientData ?? new uint[0];
             base.Serialize(writer);
         }
 

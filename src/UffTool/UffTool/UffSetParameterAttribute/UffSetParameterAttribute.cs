@@ -7,7 +7,7 @@ namespace UffTool.UffSections
 {
     public class UffSetParameterAttribute : UFFBase
     {
-        private static uint maxParameterId;
+        private uint maxParameterId;
 
         public SetParAttributeType Attribute { get; set; }
 
