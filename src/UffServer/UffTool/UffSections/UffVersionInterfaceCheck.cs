@@ -246,7 +246,8 @@ namespace UffTool.UffSections
                 foreach (var member in Enum.GetValues(typeof(eVersionId)))
                 {
                     // check all id-s, get the corresponing version
-                    if (tempStr == member.ToString().ToUpper() || tempStr == "UFF" + member.ToString().ToUpper())
+                    String memberStr = member.ToString().ToUpper();
+                    if (tempStr == memberStr || tempStr == "UFF" + memberStr)
                     {
 
                         VersionId = ((eVersionId)member);
