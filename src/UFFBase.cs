@@ -61,14 +61,13 @@ namespace UffTool.UffSections
         /// <summary>
         /// CRC for the section
         /// </summary>
-        public uint Crc { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _crc; } [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] set { _crc = value; } }
+        public uint Crc { get { return _crc; } set { _crc = value; } }
 
         /// <summary>
         /// Provides the etSectionType value for this section.
         /// </summary>
         public eUFFSectionType SectionType
         {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get { return this.sectionType; }
         }
 
@@ -88,7 +87,6 @@ namespace UffTool.UffSections
         /// Creates a new instance of the UffSection class. Sections 
         /// are capable of containing other sections, arrays or Uff objects.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected UFFBase()
         {
             this.Length = 3;
@@ -101,7 +99,6 @@ namespace UffTool.UffSections
         /// section data out to the supplied writer.
         /// </summary>
         /// <param name="writer">Streaming instance</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public virtual void Serialize(BinaryWriter writer)
         {
             int cdLength = 0;
@@ -145,7 +142,6 @@ namespace UffTool.UffSections
         /// Rebuilds the section data and its CRC from the section type and client data.
         /// </summary>
         /// <param name="reader">Streaming instance</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public virtual void DeSerialize(BinaryReader reader)
         {
             int cdLength = 0;
@@ -181,7 +177,6 @@ namespace UffTool.UffSections
         /// valid UFF section child types are added to the current section.
         /// </summary>
         /// <param name="sect">Section to add.</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public virtual void AddSubSection(UFFBase sect)
         {
             throw new NotSupportedException("Cannot add a subsection to " + this.GetType().ToString());
@@ -193,7 +188,6 @@ namespace UffTool.UffSections
         /// </summary>
         /// <param name="sec">Section to look for.</param>
         /// <returns>True if present, false if not.</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool HasSubSection(UFFBase sec)
         {
             return this.SubSections.Contains(sec);
@@ -205,7 +199,6 @@ namespace UffTool.UffSections
         /// the nodes of its SubSections.
         /// </summary>
         /// <returns>UffTreeNode that houses a tree of SubSections.</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public virtual UffTreeNode GetNode()
         {
             UffTreeNode myNode = 
@@ -226,7 +219,6 @@ namespace UffTool.UffSections
         /// </summary>
         internal virtual uint SectionCount
         {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 uint sectionCount = 1;
@@ -244,7 +236,6 @@ namespace UffTool.UffSections
         /// </summary>
         /// <param name="indent">Indentation.</param>
         /// <returns>Tree.</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public string ToString(int indent)
         {
             string i = new String(' ', indent * 2);

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 
 namespace UffTool.Elements
 {
@@ -39,13 +38,11 @@ namespace UffTool.Elements
 
 		public ushort DispTypeUnit
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return this.DisplayTypeUnit;
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				this.DisplayTypeUnit = value;
@@ -54,13 +51,11 @@ namespace UffTool.Elements
 
 		public ushort ParAmount
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return this.NrOfParams;
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				this.NrOfParams = value;
@@ -69,13 +64,11 @@ namespace UffTool.Elements
 
 		public ushort[] ParIdx
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return this.ParamIdx;
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				this.ParamIdx = value;
@@ -83,7 +76,6 @@ namespace UffTool.Elements
 		}
 
 		// EXT: Set Data
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected virtual void FillData()
 		{
 			int DataIdx = 0;
@@ -116,7 +108,6 @@ namespace UffTool.Elements
 		}
 
 		// VARIABLE LENGTH
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void DeSerialize(BinaryReader r)
 		{
 			r.ReadUInt16();
@@ -141,7 +132,6 @@ namespace UffTool.Elements
 			this.FillData();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void EndProc()
 		{
 			ushort Parameter;
@@ -165,7 +155,6 @@ namespace UffTool.Elements
 		// EXT: virtual node name.
 		public override string NodeName
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return "Scale Generation Interval: " + this.ParAmount + " parameters";
@@ -175,7 +164,6 @@ namespace UffTool.Elements
 		// EXT: virtual node info.
 		public override string NodeInfo
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return this.NInfo;

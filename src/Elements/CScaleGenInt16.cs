@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 
 namespace UffTool.Elements
 {
@@ -20,7 +19,6 @@ namespace UffTool.Elements
 		}
 
 		// EXT: Set Data
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void FillData()
 		{
 			int DataIdx = 0;
@@ -59,7 +57,6 @@ namespace UffTool.Elements
 		}
 
 		// VARIABLE LENGTH
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void DeSerialize(BinaryReader r)
 		{
 			r.ReadUInt16();
@@ -83,7 +80,6 @@ namespace UffTool.Elements
 			this.FillData();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void EndProc()
 		{
 			ushort Parameter;
@@ -107,7 +103,6 @@ namespace UffTool.Elements
 		// EXT: virtual node name.
 		public override string NodeName
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return "Scale Generation Interval 16 bit: " + this.ParAmount + " parameters";
@@ -117,7 +112,6 @@ namespace UffTool.Elements
 		// EXT: virtual node info.
 		public override string NodeInfo
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return this.NInfo;

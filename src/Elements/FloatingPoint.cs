@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Runtime.CompilerServices;
 using System.Collections;
 namespace UffTool.Elements {
     /// <summary>
@@ -24,9 +23,7 @@ namespace UffTool.Elements {
         /// (this is often a voltage). The integer can be 16 or 32 bit (Datatype 1?).
         /// </summary>
         public uint Int2ExtMul32 {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_Int2ExtMul32; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_Int2ExtMul32 = value; }
         }
         /// <summary>
@@ -35,9 +32,7 @@ namespace UffTool.Elements {
         /// The integer can be 16 or 32 bit (Datatype 2?).
         /// </summary>
         public uint Ext2IntMul32 {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_Ext2IntMul32; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_Ext2IntMul32 = value; }
         }
         /// <summary>
@@ -45,9 +40,7 @@ namespace UffTool.Elements {
         /// (this is often a voltage). The integer is 16 bit only (Datatype 5?).
         /// </summary>
         public uint Int2ExtMul16 {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_Int2ExtMul16; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_Int2ExtMul16 = value; }
         }
         /// <summary>
@@ -56,9 +49,7 @@ namespace UffTool.Elements {
         /// The integer in 16 bit only (Datatype 6?).
         /// </summary>
         public uint Ext2IntMul16 {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_Ext2IntMul16; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_Ext2IntMul16 = value; }
         }
         /// <summary>
@@ -85,14 +76,12 @@ namespace UffTool.Elements {
         /// Gets the node name clear text
         /// </summary>
         public override string NodeName {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return "FloatingPoint"; }
         }
 
         /// <summary>
         /// Convert the flat fields into the data of an element
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected void FillData() {
             int i = 0;
             uint offset = (uint)Type;
@@ -117,7 +106,6 @@ namespace UffTool.Elements {
         /// <summary>
         /// De-serializes with reader the data to continue.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void DeSerialize(BinaryReader r) {
                         IntVarMemCr = r.ReadUInt16();
                         ParIdx = r.ReadUInt16();
@@ -142,7 +130,6 @@ namespace UffTool.Elements {
         /// <summary>
         /// Gets the data for NodeInfo of the control
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected string GetMyFields() {
             int i = 0;
             if (Data == null) return "";

@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 namespace UffTool.Elements {
     /// <summary>
     /// Class to represent the 2420 datataset documententation
@@ -22,7 +21,6 @@ namespace UffTool.Elements {
         /// Gets the node name clear text
         /// </summary>
         public override string NodeName {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return "GenInt"; }
         }
 

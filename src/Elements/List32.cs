@@ -101,7 +101,6 @@ namespace UffTool.Elements
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void DeSerialize(BinaryReader r)
         {
             int p;
@@ -130,7 +129,6 @@ namespace UffTool.Elements
             }
             SerializeMe();
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public List32()
         {
             SetType(UffSections.eElementType.List32);
@@ -152,7 +150,6 @@ namespace UffTool.Elements
         /// </summary>
         public override string NodeInfo
         {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return info;
@@ -163,7 +160,6 @@ namespace UffTool.Elements
         /// </summary>
         public override string NodeName
         {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 object[] array = new object[5];

@@ -69,14 +69,10 @@ namespace UffTool.Elements
         /// </summary>
         public ushort IntVarMemCr
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return intVarMemCr;
             }
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 intVarMemCr = value;
@@ -88,14 +84,10 @@ namespace UffTool.Elements
         /// </summary>
         public byte ParamIndex
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return paramIndex;
             }
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 paramIndex = value;
@@ -107,14 +99,10 @@ namespace UffTool.Elements
         /// </summary>
         public byte Group
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return group;
             }
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 group = value;
@@ -126,14 +114,10 @@ namespace UffTool.Elements
         /// </summary>
         public BitArray Flags
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return flags;
             }
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 flags = value;
@@ -145,14 +129,10 @@ namespace UffTool.Elements
         /// </summary>
         public uint VarOffset
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return varOffset;
             }
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 varOffset = value;
@@ -164,14 +144,10 @@ namespace UffTool.Elements
         /// </summary>
         public ushort DispTypeUnit
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return dispTypeUnit;
             }
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 dispTypeUnit = value;
@@ -183,14 +159,10 @@ namespace UffTool.Elements
         /// </summary>
         public uint Default
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return defaultValue;
             }
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 defaultValue = value;
@@ -202,14 +174,10 @@ namespace UffTool.Elements
         /// </summary>
         public uint Min
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return min;
             }
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 min = value;
@@ -221,14 +189,10 @@ namespace UffTool.Elements
         /// </summary>
         public uint Max
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return max;
             }
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 max = value;
@@ -240,14 +204,10 @@ namespace UffTool.Elements
         /// </summary>
         public uint Int2ExtMul32
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return int2ExtMul32;
             }
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 int2ExtMul32 = value;
@@ -259,22 +219,16 @@ namespace UffTool.Elements
         /// </summary>
         public uint Int2ExtDiv32
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return int2ExtDiv32;
             }
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 int2ExtDiv32 = value;
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl
-        (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         void FillData()
         {
             int i = 0;
@@ -300,8 +254,6 @@ namespace UffTool.Elements
 
         public override string NodeName
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return tl(3002);
@@ -310,16 +262,12 @@ namespace UffTool.Elements
 
         public override string NodeInfo
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return info;
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl
-        (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void DeSerialize(BinaryReader r)
         {
             IntVarMemCr = r.ReadUInt16();
@@ -340,8 +288,6 @@ namespace UffTool.Elements
             FillData();
         }
 
-        [System.Runtime.CompilerServices.MethodImpl
-        (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         void BuildNodeInfo()
         {
             int i = 0;

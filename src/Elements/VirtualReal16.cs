@@ -35,14 +35,10 @@ namespace UffTool.Elements
         /// </summary>
         public uint Int2ExtMul16
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return int2ExtMul16;
             }
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 int2ExtMul16 = value;
@@ -54,22 +50,16 @@ namespace UffTool.Elements
         /// </summary>
         public uint Int2ExtDiv16
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return int2ExtDiv16;
             }
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 int2ExtDiv16 = value;
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl
-        (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         void FillData()
         {
             int i = 0;
@@ -95,8 +85,6 @@ namespace UffTool.Elements
             BuildNodeInfo();
         }
 
-        [System.Runtime.CompilerServices.MethodImpl
-        (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void DeSerialize(BinaryReader r)
         {
             base.DeSerialize(r);
@@ -107,8 +95,6 @@ namespace UffTool.Elements
 
         public override string NodeName
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return tl(3030);
@@ -117,16 +103,12 @@ namespace UffTool.Elements
 
         public override string NodeInfo
         {
-            [System.Runtime.CompilerServices.MethodImpl
-            (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return info;
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl
-        (System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         void BuildNodeInfo()
         {
             int i = 0;

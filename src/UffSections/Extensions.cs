@@ -1,12 +1,10 @@
 using UffTool.UffSections.Helper;
 using System.Diagnostics.CodeAnalysis;
-using System.Runtime.CompilerServices;
 
 namespace UffTool.UffSections
 {
     internal static class Extensions
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static string GetTypeName(this eElementType et)
         {
             switch (et)
@@ -20,7 +18,6 @@ namespace UffTool.UffSections
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetString(int b)
         {
             return btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(b);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text;
 using UffTool.UffSections.Helper;
 
@@ -11,7 +10,6 @@ namespace UffTool.UffSections
     public class UffGenericDataContainer : UFFBase
     {
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public UffGenericDataContainer()
         {
             sectionType = eUFFSectionType.UFFSEC_GENERIC_CONTAINER;
@@ -20,20 +18,16 @@ namespace UffTool.UffSections
 
         public IGenericData Data
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Serialize(BinaryWriter writer)
         {
             UpdateClientData();
             base.Serialize(writer);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void DeSerialize(BinaryReader reader)
         {
             base.DeSerialize(reader);
@@ -47,7 +41,6 @@ namespace UffTool.UffSections
             base.DeSerialize(reader);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateClientData()
         {
             MemoryStream stream = new MemoryStream();
@@ -82,7 +75,6 @@ namespace UffTool.UffSections
             internal Dictionary<string, GenericData> listVals;
             private static int indentLevel;
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private void AddValue<T>(Dictionary<string, T> values, string key, T value)
             {
                 if (values.ContainsKey(key))
@@ -92,7 +84,6 @@ namespace UffTool.UffSections
                 values.Add(key, value);
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private T GetValue<T>(Dictionary<string, T> values, string key)
             {
                 if (!values.ContainsKey(key))
@@ -102,68 +93,57 @@ namespace UffTool.UffSections
                 return values[key];
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void AddFloatElement(string Key, float Value)
             {
                 AddValue(r32Vals, Key, Value);
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void AddI32Element(string Key, int Value)
             {
                 AddValue(i32Vals, Key, Value);
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void AddU32Element(string Key, uint Value)
             {
                 AddValue(u32Vals, Key, Value);
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void AddStringElement(string Key, string Value)
             {
                 AddValue(sVals, Key, Value);
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public IGenericData AddListElement(string Key)
             {
                 AddValue(listVals, Key, new GenericData());
                 return listVals[Key];
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public float GetFloatElement(string Key)
             {
                 return GetValue(r32Vals, Key);
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public int GetI32Element(string Key)
             {
                 return GetValue(i32Vals, Key);
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public uint GetU32Element(string Key)
             {
                 return GetValue(u32Vals, Key);
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public string GetStringElement(string Key)
             {
                 return GetValue(sVals, Key);
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public IGenericData GetListElement(string Key)
             {
                 return GetValue(listVals, Key);
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private void AppendIndent(StringBuilder b)
             {
                 for (int i = 0; i < indentLevel; i++)
@@ -172,7 +152,6 @@ namespace UffTool.UffSections
                 }
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public override string ToString()
             {
                 StringBuilder sb = new StringBuilder();
@@ -242,7 +221,6 @@ namespace UffTool.UffSections
                 return sb.ToString();
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void Derialize(BinaryReader rd)
             {
                 while (rd.BaseStream.Position < rd.BaseStream.Length - 4L)
@@ -278,7 +256,6 @@ namespace UffTool.UffSections
                 }
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void Serialize(BinaryWriter wr)
             {
                 WriteEntries(wr, u32Vals, IDataType.U32);
@@ -288,7 +265,6 @@ namespace UffTool.UffSections
                 WriteEntries(wr, listVals, IDataType.LIST);
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private void WriteEntries<T>(BinaryWriter b, Dictionary<string, T> c, IDataType d)
             {
                 foreach (string text in c.Keys)
@@ -349,7 +325,6 @@ namespace UffTool.UffSections
                 }
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public GenericData()
             {
                 u32Vals = new Dictionary<string, uint>();
@@ -359,7 +334,6 @@ namespace UffTool.UffSections
                 listVals = new Dictionary<string, GenericData>();
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private static string LoadString(int id)
             {
                 return btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(id) as string;

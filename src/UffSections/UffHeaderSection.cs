@@ -1,7 +1,6 @@
 namespace UffTool.UffSections {
     using System.Collections.Generic;
     using System.IO;
-    using System.Runtime.CompilerServices;
 
     public class UffHeaderSection : UFFBase {
         public uint SectionCountInFile; /// Amount of sections in uff file including all sub-sections
@@ -11,7 +10,6 @@ namespace UffTool.UffSections {
         /// <summary>
         /// Creates an empty header section
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public UffHeaderSection() {
             this.sectionType = eUFFSectionType.UFFSEC_UFF_HEADER;
             this.m_UffVersion = new List<uint>();
@@ -21,7 +19,6 @@ namespace UffTool.UffSections {
         /// Creates a header section for a file of the given section count
         /// </summary>
         /// <param name="sectionCountInFile">Amount of sections in the file, the header included</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public UffHeaderSection(uint sectionCountInFile) : this() {
             this.SectionCountInFile = sectionCountInFile;
         }
@@ -30,9 +27,7 @@ namespace UffTool.UffSections {
         /// Size of the header section
         /// </summary>
         public int HdrSectionSize {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_HdrSectionSize; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_HdrSectionSize = value; }
         }
 
@@ -40,7 +35,6 @@ namespace UffTool.UffSections {
         /// Serializes the data into the ouput stream
         /// </summary>
         /// <param name="writer">Output stream</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Serialize(BinaryWriter writer) {
             this.SetBaseData();
             base.Serialize(writer);
@@ -50,7 +44,6 @@ namespace UffTool.UffSections {
         /// Sets the client data that will be serialized 
         /// Call this function after setting the public properties 
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetBaseData() {
             int cnt = this.m_UffVersion.Count;
             this.ClientData = new uint[1 + cnt];
@@ -65,7 +58,6 @@ namespace UffTool.UffSections {
         /// Deserializes the data from the input stream
         /// </summary>
         /// <param name="reader">Input stream</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void DeSerialize(BinaryReader reader) {
             this.SectionCountInFile = reader.ReadUInt32();
 
@@ -78,20 +70,17 @@ namespace UffTool.UffSections {
         }
 
         public override string NodeName {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get {
                 return eUFFSectionType.UFFSEC_UFF_HEADER.ToString() + "  Total sections: " + SectionCountInFile + "  Header size: " + HdrSectionSize;
             }
         }
 
         public override string NodeInfo {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get {
                 return string.Empty;
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public uint GetCrc() {
             return Crc;
         }

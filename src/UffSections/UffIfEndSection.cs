@@ -1,6 +1,5 @@
 namespace UffTool.UffSections {
     using System.IO;
-    using System.Runtime.CompilerServices;
 
     /// <summary>
     /// This section signals the end of an if section
@@ -12,7 +11,6 @@ namespace UffTool.UffSections {
         /// Creates the end section of the IF section with the given id
         /// </summary>
         /// <param name="ifSectionId">ID of the if starting section</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public UffIfEndSection(uint ifSectionId) {
             this.sectionType = eUFFSectionType.UFFSEC_IF_END;
             this.m_IfSectionId = ifSectionId;
@@ -22,7 +20,6 @@ namespace UffTool.UffSections {
         /// ID that points to an if starting section
         /// </summary>
         public uint IfSectionId {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_IfSectionId; }
         }
 
@@ -30,26 +27,22 @@ namespace UffTool.UffSections {
         /// Deserializes the data from the input stream
         /// </summary>
         /// <param name="reader">Input stream</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void DeSerialize(BinaryReader reader) {
             this.m_IfSectionId = reader.ReadUInt32();
         }
 
         public override string NodeName {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get {
                 return this.sectionType.ToString();
             }
         }
 
         public override string NodeInfo {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get {
                 return "ifid " + this.m_IfSectionId;
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override UffTreeNode GetNode() {
             return new UffTreeNode(this.NodeName, this.NodeInfo);
         }
@@ -58,7 +51,6 @@ namespace UffTool.UffSections {
         /// Serializes the data into the ouput stream
         /// </summary>
         /// <param name="writer">Output stream</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Serialize(BinaryWriter writer) {
             this.ClientData = new uint[1];
             this.ClientData[0] = this.m_IfSectionId;

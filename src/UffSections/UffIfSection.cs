@@ -2,7 +2,6 @@ namespace UffTool.UffSections {
     using System;
     using System.Collections.Generic;
     using System.IO;
-    using System.Runtime.CompilerServices;
 
     public class UffIfSection : UFFBase {
         private uint m_Id; // Parameter index, group and comparison function bit fields
@@ -17,14 +16,12 @@ namespace UffTool.UffSections {
         /// Running IF section ID
         /// </summary>
         public static ushort TotalAmountOfIfSections {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_IfSecId; }
         }
 
         /// <summary>
         /// Creates an IF section with the next running IF section id
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public UffIfSection() {
             this.sectionType = eUFFSectionType.UFFSEC_IF;
             this.m_IfSectionId = ++m_IfSecId;
@@ -33,7 +30,6 @@ namespace UffTool.UffSections {
         /// <summary>
         /// Reset the if section id
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ResetSectionId() {
             m_IfSecId = 0;
         }
@@ -42,9 +38,7 @@ namespace UffTool.UffSections {
         /// Determines the IF criteria. 
         /// </summary>
         public byte ParameterIndex {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return (byte)this.m_Id; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.m_Id &= 0xFFFFFF00;
                 this.m_Id |= value;
@@ -55,9 +49,7 @@ namespace UffTool.UffSections {
         /// Determines in which group the parameters are situated. THIS IS NOT USED IN CDF FILES
         /// </summary>
         public byte Group {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return (byte)(this.m_Id >> 8); }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.m_Id &= 0xFFFF00FF;
                 this.m_Id |= (uint)value << 8;
@@ -68,9 +60,7 @@ namespace UffTool.UffSections {
         /// Determines the comparison function &lt;,&gt;,&lt;=,&gt;= and == and !=
         /// </summary>
         public CompFunc ComparisonFunc {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return (CompFunc)(this.m_Id >> 16); }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.m_Id &= 0xFFFF;
                 this.m_Id |= (uint)value << 16;
@@ -81,7 +71,6 @@ namespace UffTool.UffSections {
         /// ID that points to an end section
         /// </summary>
         public uint IfSectionId {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_IfSectionId; }
         }
 
@@ -89,16 +78,13 @@ namespace UffTool.UffSections {
         /// Value that is used to compare with using the comparison function
         /// </summary>
         public uint SelectorValue {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.m_SelectorParam; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.m_SelectorParam = value; }
         }
 
         /// <summary>
         /// Gets the list of subsections
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<UFFBase> GetSubSections() {
             return this.SubSections;
         }
@@ -107,7 +93,6 @@ namespace UffTool.UffSections {
         /// Sets the client data that will be serialized 
         /// Call this function after setting the public properties 
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetBaseData() {
             this.ClientData = new uint[3];
             this.ClientData[0] = this.m_IfSectionId;
@@ -119,7 +104,6 @@ namespace UffTool.UffSections {
         /// Serializes the data into the ouput stream
         /// </summary>
         /// <param name="writer">Output stream</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Serialize(BinaryWriter writer) {
             this.SetBaseData();
             base.Serialize(writer);
@@ -142,20 +126,17 @@ namespace UffTool.UffSections {
         /// Add a sub section
         /// </summary>
         /// <param name="sect">A subsection</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void AddSubSection(UFFBase sect) {
             this.SubSections.Add(sect);
         }
 
         public override string NodeName {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get {
                 return this.sectionType.ToString();
             }
         }
 
         public override string NodeInfo {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get {
                 return "id " + this.m_IfSectionId + "   GR: " + this.Group + "   PAR: " + this.ParameterIndex + "   CF: " + this.ComparisonFunc + "   V: " + this.SelectorValue;
             }
@@ -165,7 +146,6 @@ namespace UffTool.UffSections {
         /// Add subsections to element as a range
         /// </summary>
         /// <param name="range">IEnumerable of UFFBase type</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddSubSectionRange(IEnumerable<UFFBase> range) {
             this.SubSections.AddRange(range);
         }
@@ -174,7 +154,6 @@ namespace UffTool.UffSections {
         /// Deserializes the data from the input stream
         /// </summary>
         /// <param name="reader">Input stream</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void DeSerialize(BinaryReader reader) {
             this.m_IfSectionId = reader.ReadUInt32();
 
@@ -189,7 +168,6 @@ namespace UffTool.UffSections {
         }
 
         internal override uint SectionCount {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return 1 + base.SectionCount; }
         }
     }

@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace UffTool.UffSections
 {
@@ -17,7 +16,6 @@ namespace UffTool.UffSections
         /// </summary>
         /// <param name="attribute">The attribute.</param>
         /// <param name="group">The group of the parameters of a parameter flag section.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public UffParFlag(FlagAttribute attribute, byte group = 0)
         {
             sectionType = eUFFSectionType.UFFSEC_PAR_FLAG;
@@ -38,9 +36,7 @@ namespace UffTool.UffSections
         /// </value>
         public FlagAttribute Attribute
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set;
         }
         /// <summary>
@@ -51,9 +47,7 @@ namespace UffTool.UffSections
         /// </value>
         public List<byte> GroupIds
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set;
         }
         /// <summary>
@@ -64,9 +58,7 @@ namespace UffTool.UffSections
         /// </value>
         public List<byte> ParamIds
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set;
         }
         /// <summary>
@@ -77,9 +69,7 @@ namespace UffTool.UffSections
         /// </value>
         public flagSectType FlagSectType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set;
         }
 
@@ -91,7 +81,6 @@ namespace UffTool.UffSections
         /// </summary>
         /// <param name="bitToSet">The bit to set.</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public eUffSecRetVal AddGroup(byte bitToSet)
         {
             if (FlagSectType != flagSectType.group_attr)
@@ -105,7 +94,6 @@ namespace UffTool.UffSections
         /// </summary>
         /// <param name="bitToSet">The bit to set.</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public eUffSecRetVal AddParam(byte bitToSet)
         {
             if (FlagSectType != flagSectType.par_attr)
@@ -119,7 +107,6 @@ namespace UffTool.UffSections
         /// </summary>
         /// <param name="bitsToSet">The bits to set.</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public eUffSecRetVal AddParams(IEnumerable<byte> bitsToSet)
         {
             if (FlagSectType != flagSectType.par_attr)
@@ -131,7 +118,6 @@ namespace UffTool.UffSections
         /// <summary>
         /// Sets the base data.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetBaseData()
         {
             int numItems; // how many items are there. that is how many uint's we need to allocate.
@@ -181,7 +167,6 @@ namespace UffTool.UffSections
         /// Gets the part partner count.
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         byte GetPartPartnerCount()
         {
             byte prtrsCnt = 1;
@@ -230,7 +215,6 @@ namespace UffTool.UffSections
         /// Writes all the object instance fields into the binary writer.
         /// </summary>
         /// <param name="writer">The writer.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Serialize(BinaryWriter writer)
         {
             SetBaseData();
@@ -242,7 +226,6 @@ namespace UffTool.UffSections
         /// Reads binary data and initializes the object fields.
         /// </summary>
         /// <param name="reader">The reader.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void DeSerialize(BinaryReader reader)
         {
             byte attr;
@@ -318,7 +301,6 @@ namespace UffTool.UffSections
         /// </value>
         public override string NodeName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.sectionType.ToString();
@@ -332,7 +314,6 @@ namespace UffTool.UffSections
         /// </value>
         public override string NodeInfo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 var toDisp = new string[] {
@@ -353,7 +334,6 @@ namespace UffTool.UffSections
         /// </remarks>
         /// </summary>
         /// <returns>A node with all our child nodes.</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override UffTreeNode GetNode()
         {
             UffTreeNode result = null;
@@ -394,7 +374,6 @@ namespace UffTool.UffSections
         /// Gets the attribute and the flag section type as a string.
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         string GetAttributesStr()
         {
             var toDisp = new object[] {
@@ -414,7 +393,6 @@ namespace UffTool.UffSections
         /// <value>
         /// The flag ids string.
         /// </value>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         string GetFlagIdsStr(List<byte> flagIds)
         {
             if (flagIds == null)

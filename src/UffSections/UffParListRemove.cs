@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
-using System.Runtime.CompilerServices;
 
 namespace UffTool.UffSections
 {
@@ -23,7 +22,6 @@ namespace UffTool.UffSections
         /// <summary>
         /// Creates an empty list removal section
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public UffParListRemove(bool stopIfError)
         {
             sectionType = eUFFSectionType.UFFSEC_PAR_LIST_REMOVE;
@@ -37,16 +35,13 @@ namespace UffTool.UffSections
         /// </summary>
         public bool StopIfError
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return mStopIfError; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { mStopIfError = value; }
         }
 
         /// <summary>
         /// Add a List element to this Section. Returns SectionFull if the list does not fit into the section.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public eUffSecRetVal AddList(eOperation operation, bool checkValueFmt, ushort parIdx, byte source, eDataType dataType, uint valueFmtInfo, List<uint> elements)
         {
             if (elements == null) { throw new ArgumentNullException("elements", "value cannot be null"); }
@@ -60,7 +55,6 @@ namespace UffTool.UffSections
             return eUffSecRetVal.SectionFull;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool AddSpaceList(bool loading, eOperation operation, bool checkValueFmt, ushort parIdx, byte source, eDataType dataType, uint valueFmtInfo, List<uint> elements)
         {
             ushort elementCount;
@@ -106,7 +100,6 @@ namespace UffTool.UffSections
         /// <summary>
         /// Applies Set Data so user can use ClientData field directly
         /// </summary>  
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetBaseData()
         {
             int i = 0;
@@ -124,7 +117,6 @@ namespace UffTool.UffSections
         /// <summary>
         /// Write this UFF Section
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Serialize(BinaryWriter writer)
         {
             SetBaseData();
@@ -133,7 +125,6 @@ namespace UffTool.UffSections
         /// <summary>
         /// Read this UFF Section
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void DeSerialize(BinaryReader reader)
         {
             mNumberOfLists = reader.ReadUInt16();
@@ -176,7 +167,6 @@ namespace UffTool.UffSections
         /// <summary>
         /// Gets the UffTreeNodes describing this UFF Section
         /// </summary>    
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override UffTreeNode GetNode()
         {
             UffTreeNode rootNode = new UffTreeNode(this.NodeName, ""), node = null, listElementsNode = null;
@@ -202,7 +192,6 @@ namespace UffTool.UffSections
         /// </summary>
         public override string NodeInfo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return mNodeInfo; }
         }
         /// <summary>
@@ -210,11 +199,9 @@ namespace UffTool.UffSections
         /// </summary>
         public override string NodeName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.sectionType.ToString() + " (Lists: " + mNumberOfLists + ", StopIfError: " + StopIfError + ")"; }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static string Concatenate(IEnumerable<uint> items)
         {
             string value = "";
@@ -222,7 +209,6 @@ namespace UffTool.UffSections
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static string ElementToString(ListRemoveElement element, ref bool hasElements) { 
             string ret=string.Concat(
                 new object[] 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Text;
-using System.Runtime.CompilerServices;
 
 namespace UffTool.UffSections
 {
@@ -101,7 +100,6 @@ namespace UffTool.UffSections
         /// <returns>A string with node name type.</returns>
         public override string NodeName
 		{
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.sectionType + "  ***GROUP*** " + this.Mappings.Count + ""; }
 		}
 		
@@ -114,7 +112,6 @@ namespace UffTool.UffSections
         /// <returns></returns>
         public override string NodeInfo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return Mappings.Aggregate("", (c, NextMember) => c +
@@ -157,7 +154,6 @@ namespace UffTool.UffSections
         /// Creates a UffTreeNode containing this instance but this instance doesn't have knowledge of the UffTreeNode.
         /// </summary>
         /// <returns>The new UffTreeNode containing the information</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override UffTreeNode GetNode()
         {
             UffTreeNode ParamNode = null, ParamSubNode = null;
@@ -206,7 +202,6 @@ namespace UffTool.UffSections
 
         #region Methods
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void MakeNData()
         {
             byte[] tst;
@@ -230,7 +225,6 @@ namespace UffTool.UffSections
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public eUffSecRetVal AddMapping(UInt16 group, UInt16 param, UInt16 varSize, UInt16 areaIndex, int varOffset, ushort applTaskId, MapDirection mapDirection, MapType mapType, int bitNumber)
         {
             int decrement = 497 - this.varSize;
@@ -256,7 +250,6 @@ namespace UffTool.UffSections
                 return eUffSecRetVal.SectionFull;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<ParamToApplVarMapData> GetMappings()
         {
             return this.Mappings;

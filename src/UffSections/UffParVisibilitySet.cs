@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text;
 
 namespace UffTool.UffSections
@@ -66,7 +65,6 @@ namespace UffTool.UffSections
         /// </summary>
         /// <param name="level">The usage level of the file.</param>
         /// <param name="applicationType">The OEM app file type.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public UffParVisibilitySet(FileLevel level, FileApplicationType applicationType)
         {
             sectionType = eUFFSectionType.UFFSEC_PAR_VISIBILITY_SET;
@@ -89,7 +87,6 @@ namespace UffTool.UffSections
         /// <param name="passcode">The PassCode to add to the target cluster set.</param>
         /// <param name="setNumber">The OEM App Set to Add.</param>
         /// <param name="moveFromSets">A list of the set from which to hide the definition.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddVisibilitySetDefinition(uint passcode, byte setNumber, UInt16 moveFromSets)
         {
             visibilitySetDefs.Add(new ExtraDefinitionVisibilitySet(passcode, setNumber, moveFromSets));
@@ -100,7 +97,6 @@ namespace UffTool.UffSections
         /// </summary>
         public int SetsInFile
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get {
                 int[] setsInFile = new int[1];
 
@@ -120,7 +116,6 @@ namespace UffTool.UffSections
         /// Add a given set number to the visible sets.
         /// </summary>
         /// <param name="setId">The set number to make visible.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddMenuSetId(UInt16 setId)
         {
             if (setId > 31)
@@ -132,7 +127,6 @@ namespace UffTool.UffSections
         /// Add a given Macro number to the visible sets.
         /// </summary>
         /// <param name="setIndex">The Macro number to make visible.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddMacroId(UInt16 setIndex)
         {
             if (setIndex > 31)
@@ -144,7 +138,6 @@ namespace UffTool.UffSections
         /// Add a given set number to the activated sets.
         /// </summary>
         /// <param name="setIndex">The set indentification to activate.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddSet1Index(UInt16 setIndex)
         {
             if (setIndex > 31)
@@ -156,7 +149,6 @@ namespace UffTool.UffSections
         /// Add a given macro to the activated macros.
         /// </summary>
         /// <param name="macroId">The macro indentification to activate.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddSet2Index(UInt16 macroId)
         {
             if (macroId > 31)
@@ -167,7 +159,6 @@ namespace UffTool.UffSections
         /// Perform serialization of this instance to the given stream.
         /// </summary>
         /// <param name="writer">The writer in which to write the instance state.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Serialize(BinaryWriter writer)
         {
             DataUpdate();
@@ -178,7 +169,6 @@ namespace UffTool.UffSections
         /// Retreive the state of the object using the reader given by parameter.
         /// </summary>
         /// <param name="reader">The reader from which we will read this instance state.</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void DeSerialize(BinaryReader reader)
         {
             UInt32 fieldBuffer;
@@ -211,7 +201,6 @@ namespace UffTool.UffSections
         /// </summary>
         public byte NumberOfExtraDefinitions
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get {
                 if (fileApplicationType == FileApplicationType.MenuSetFile)
                     return (byte)visibilitySetDefs.Count();
@@ -223,7 +212,6 @@ namespace UffTool.UffSections
         /// <summary>
         /// Generate the byte array ready to be serialized.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DataUpdate()
         {
             List<uint> l_data;
@@ -262,7 +250,6 @@ namespace UffTool.UffSections
         /// </summary>
         public override string NodeName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get {
                 return string.Concat(new object[] { sectionType.ToString(), " - Scope for ", Environment.NewLine,
                                                      "Application: ", fileApplicationType, ", Level: ", visibilityLevel });
@@ -274,7 +261,6 @@ namespace UffTool.UffSections
         /// </summary>
         public override string NodeInfo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get {
                 StringBuilder fileDescription;
                 Int32 bitIndex;
@@ -341,7 +327,6 @@ namespace UffTool.UffSections
             /// <param name="passcode">The passcode activating the summa set.</param>
             /// <param name="setNbr">The actual summa set number to activate.</param>
             /// <param name="moveFromSets">The menu from which to remove visibility of the summa set.</param>
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public ExtraDefinitionVisibilitySet(UInt32 passcode, byte setNbr, UInt16 moveFromSets)
             {
                 PassCode = passcode;
@@ -353,7 +338,6 @@ namespace UffTool.UffSections
             /// Create a new definition using the binary stream given by the reader.
             /// </summary>
             /// <param name="rdr">>The reader from which to retreive the binary stream of definition and its parents.</param>
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public ExtraDefinitionVisibilitySet(BinaryReader rdr)
             {
                 UInt32 tmpField;
@@ -371,7 +355,6 @@ namespace UffTool.UffSections
             /// Convert the definition to a list of bytes ordered according to the UFF specification.
             /// </summary>
             /// <returns>The list of bytes to be serialized with the &lt;user&gt; section.</returns>
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public List<UInt32> ToList()
             {
                 return new List<UInt32>() {
@@ -384,7 +367,6 @@ namespace UffTool.UffSections
             /// Set the definition in a string to be presented by UFF editor GUI application.
             /// </summary>
             /// <returns>A formated string of the definition.</returns>
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public override string ToString()
             {
                 StringBuilder strBuild;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Text;
 
 namespace UffTool.UffSections
@@ -62,7 +61,6 @@ namespace UffTool.UffSections
         /// </summary>
         /// <param name="function">function field (FUNC_...)</param>
         /// <param name="uffSource">source field</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public UffParameterStoreSection(byte function, byte uffSource)
         {
             sectionType = eUFFSectionType.UFFSEC_PARAMETER_STORE;
@@ -76,10 +74,8 @@ namespace UffTool.UffSections
         /// </summary>
         public byte UffSource
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return ParameterHeader.UffSource; }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { ParameterHeader.UffSource = value; }
         }
 
@@ -88,10 +84,8 @@ namespace UffTool.UffSections
         /// </summary>
         public byte Function
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return ParameterHeader.Function; }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { ParameterHeader.Function = value; }
         }
 
@@ -100,7 +94,6 @@ namespace UffTool.UffSections
         /// </summary>
         public List<ParameterStoreData> ParameterData
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return ParameterList; }
         }
 
@@ -108,7 +101,6 @@ namespace UffTool.UffSections
         /// Cange section type (is necessary by restore)
         /// </summary>
         /// <param name="type">section type</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void ChangeSectionType(eUFFSectionType type)
         {
             sectionType = type;
@@ -120,7 +112,6 @@ namespace UffTool.UffSections
         /// <param name="group">group number</param>
         /// <param name="index">index number</param>
         /// <returns>true if parameter found and removed</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool RemoveParameterFromBackup(Byte group, byte index)
         {
             foreach (ParameterStoreData obj in ParameterData)
@@ -146,7 +137,6 @@ namespace UffTool.UffSections
         /// <param name="unit">unit of value data</param>
         /// <param name="displayForm">display format of value data</param>
         /// <returns>return code of execution</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public eUffSecRetVal AddData(byte index, byte group, ValueDataType dataType, byte paramSrc, uint data, byte unit, byte displayForm)
         {
             int ItemLength;
@@ -184,7 +174,6 @@ namespace UffTool.UffSections
         /// <param name="unit">unit of value data</param>
         /// <param name="displayForm">display format of value data</param>
         /// <returns>return code of execution</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public eUffSecRetVal AddData(byte index, byte group, ValueDataType dataType, byte paramSrc, int data, byte unit, byte displayForm)
         {
             int ItemLength;
@@ -224,7 +213,6 @@ namespace UffTool.UffSections
         /// <param name="unit">unit of value data</param>
         /// <param name="displayForm">display format of value data</param>
         /// <returns>return code of execution</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public eUffSecRetVal AddData(byte index, byte group, ValueDataType dataType, byte paramSrc, float data, byte unit, byte displayForm)
         {
             int ItemLength;
@@ -253,7 +241,6 @@ namespace UffTool.UffSections
             return eUffSecRetVal.Ok;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private int GetClientDataLen()
         {
             int length = 0;
@@ -272,7 +259,6 @@ namespace UffTool.UffSections
             return length;
         }
         
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetBaseData()
         {
             int index = 0;
@@ -308,7 +294,6 @@ namespace UffTool.UffSections
         /// Deserializes the given Stream (called by ui parser)
         /// </summary>
         /// <param name="reader">Stream with incoming serialized data</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void DeSerialize(System.IO.BinaryReader reader)
         {
             int i;
@@ -361,7 +346,6 @@ namespace UffTool.UffSections
 
         public override string NodeName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return sectionType + "(" + ParameterHeader.NumberOfParameters + " parameters)";
@@ -370,7 +354,6 @@ namespace UffTool.UffSections
 
         public override string NodeInfo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 StringBuilder sb = new StringBuilder();
@@ -407,7 +390,6 @@ namespace UffTool.UffSections
             }
         }		
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override UffTreeNode GetNode()
         {
             UffTreeNode parent;
@@ -419,7 +401,6 @@ namespace UffTool.UffSections
             return parent;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Serialize(System.IO.BinaryWriter writer)
         {
             // Set the client data

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
-using System.Runtime.CompilerServices;
 
 namespace UffTool.UffSections
 {

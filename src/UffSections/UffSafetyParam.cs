@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text;
-using System.Runtime.CompilerServices;
 
 namespace UffTool.UffSections
 {
@@ -21,7 +20,6 @@ namespace UffTool.UffSections
         /// <summary>
         /// create the section with its values
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public UffSafetyParamVersion(int templateVersion, DateTime dateAndTime, int version, string userName)
         {
             sectionType = eUFFSectionType.UFFSEC_SAFETY_PARAM_VERSION;
@@ -34,21 +32,20 @@ namespace UffTool.UffSections
         /// <summary>
         /// 模板版本
         /// </summary>
-        public int TemplateVersion { [MethodImpl(MethodImplOptions.NoInlining)]get => templateVersion; [MethodImpl(MethodImplOptions.NoInlining)]set => templateVersion = value; }
+        public int TemplateVersion { get => templateVersion; set => templateVersion = value; }
         /// <summary>
         /// 日期和时间
         /// </summary>
-        public DateTime DateAndTime { [MethodImpl(MethodImplOptions.NoInlining)]get => dateTime; [MethodImpl(MethodImplOptions.NoInlining)]set => dateTime = value; }
+        public DateTime DateAndTime { get => dateTime; set => dateTime = value; }
         /// <summary>
         /// 版本
         /// </summary>
-        public int Version { [MethodImpl(MethodImplOptions.NoInlining)]get => version; [MethodImpl(MethodImplOptions.NoInlining)]set => version = value; }
+        public int Version { get => version; set => version = value; }
         /// <summary>
         /// 用户名
         /// </summary>
-        public string UserName { [MethodImpl(MethodImplOptions.NoInlining)]get => userName; [MethodImpl(MethodImplOptions.NoInlining)]set => userName = value; }
+        public string UserName { get => userName; set => userName = value; }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Serialize(BinaryWriter writer)
         {
             SerializeData();
@@ -59,7 +56,6 @@ namespace UffTool.UffSections
         /// read from file
         /// </summary>
         /// <param name="reader"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void DeSerialize(BinaryReader reader)
         {
             TemplateVersion = reader.ReadInt32();
@@ -89,7 +85,6 @@ namespace UffTool.UffSections
         /// 回去节点
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override UffTreeNode GetNode()
         {
             var uffTreeNode2 = new UffTreeNode(NodeName, "");
@@ -101,7 +96,6 @@ namespace UffTool.UffSections
         /// <summary>
         /// int时间与1979.12.31相隔的天数和秒数
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetDateAndTime(int days, int seconds)
         {
             var date = new DateTime(1979, 12, 31);
@@ -113,7 +107,6 @@ namespace UffTool.UffSections
         /// <summary>
         /// 序列化数据
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SerializeData()
         {
             var dateTimeYear = DateAndTime.Year;
@@ -157,7 +150,6 @@ namespace UffTool.UffSections
             ClientData[5] = userData[1];
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DeSerializeData()
         {
             nodeinfo = string.Concat(new[]
@@ -169,7 +161,6 @@ namespace UffTool.UffSections
             });
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitUserName(string v)
         {
             //序列化之前初始化写入到内存中

@@ -26,17 +26,16 @@ namespace UffTool.Elements
 
     public uint Int2ExtMul32
     {
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get => this.int2ExtMul32;
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] set => this.int2ExtMul32 = value;
+      get => this.int2ExtMul32;
+      set => this.int2ExtMul32 = value;
     }
 
     public uint Ext2IntDiv32
     {
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get => this.ext2IntDiv32;
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] set => this.ext2IntDiv32 = value;
+      get => this.ext2IntDiv32;
+      set => this.ext2IntDiv32 = value;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected override void FillData()
     {
       int dataIndex = 0;
@@ -61,7 +60,6 @@ namespace UffTool.Elements
       BuildInfo();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override void DeSerialize(BinaryReader r)
     {
       r.ReadUInt16();
@@ -83,7 +81,6 @@ namespace UffTool.Elements
       FillData();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void BuildInfo()
     {
       this.info = "Ext<->Int (Int2Ext * Ext / Ext2Int) " + (object) this.DispTypeUnit + Environment.NewLine + "Int2Ext Mul32 = " + (object) this.Int2ExtMul32 + Environment.NewLine + "Ext2Int Div32 = " + (object) this.Ext2IntDiv32;

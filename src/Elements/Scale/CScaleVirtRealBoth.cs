@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 
 namespace UffTool.Elements
 {
@@ -25,7 +24,6 @@ namespace UffTool.Elements
       FillData();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void FillData()
     {
       Int32 di = 0;
@@ -52,7 +50,6 @@ namespace UffTool.Elements
       }
       FillInfo();
     }
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public override void DeSerialize(BinaryReader r)
     {
       r.ReadUInt16();
@@ -75,7 +72,6 @@ namespace UffTool.Elements
       Data = new UInt32[Size / 2];
       FillData();
     }
-    [MethodImpl(MethodImplOptions.NoInlining)]
     void FillInfo()
     {
       UInt16[] parAmounts;
@@ -95,36 +91,27 @@ namespace UffTool.Elements
     }
     public override String NodeName
     {
-      [MethodImpl(MethodImplOptions.NoInlining)]
       get { return "Type: scanVirtRealBoth = " + ParAmount; }
     }
-    public override String NodeInfo { [MethodImpl(MethodImplOptions.NoInlining)] get { return Info; } }
+    public override String NodeInfo { get { return Info; } }
     public UInt32 Int2ExtMul32
     {
-      [MethodImpl(MethodImplOptions.NoInlining)]
       get { return int2ExtMul32; }
-      [MethodImpl(MethodImplOptions.NoInlining)]
       set { int2ExtMul32 = value; }
     }
     public UInt32 Int2ExtDiv32
     {
-      [MethodImpl(MethodImplOptions.NoInlining)]
       get { return int2ExtDiv32; }
-      [MethodImpl(MethodImplOptions.NoInlining)]
       set { int2ExtDiv32 = value; }
     }
     public UInt32 Int2ExtMul16
     {
-      [MethodImpl(MethodImplOptions.NoInlining)]
       get { return int2ExtMul16; }
-      [MethodImpl(MethodImplOptions.NoInlining)]
       set { int2ExtMul16 = value; }
     }
     public UInt32 Int2ExtDiv16
     {
-      [MethodImpl(MethodImplOptions.NoInlining)]
       get { return int2ExtDiv16; }
-      [MethodImpl(MethodImplOptions.NoInlining)]
       set { int2ExtDiv16 = value; }
     }
   }
