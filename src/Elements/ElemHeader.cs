@@ -87,9 +87,9 @@ namespace UffTool.Elements
 		/// <summary>
 		/// Text of the string table.
 		/// </summary>
-		protected static string tl(int id)
+		protected static string GetText(int id)
 		{
-			return (string)UffTool.UffSections.Helper.btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(id);
+			return UffTool.UffSections.Helper.StringTable.GetText(id);
 		}
 
 		/// <summary>

@@ -111,7 +111,7 @@ namespace UffTool.Elements
         void WriteTypeInfo()
         {
             int i = 0;
-            MyInfo = GetFirst4Fields(ref i, Data) + Environment.NewLine + tl(370) + DispTypeUnit + Environment.NewLine + tl(348) + Default + Environment.NewLine + tl(2840)
+            MyInfo = GetFirst4Fields(ref i, Data) + Environment.NewLine + GetText(370) + DispTypeUnit + Environment.NewLine + GetText(348) + Default + Environment.NewLine + GetText(2840)
                 + ActiveBitMask;
         }
 
@@ -119,7 +119,7 @@ namespace UffTool.Elements
         {
             get
             {
-                return tl(2814);
+                return GetText(2814);
             }
         }
 

@@ -47,9 +47,9 @@ namespace UffTool.Elements
 
             List<object> ol = new List<object>()
             {
-                tr, Environment.NewLine,                 tl(370), ((ushort)Data[i++]), Environment.NewLine,                 tl(348), ((ushort)Data[i]),
-                Environment.NewLine,                 tl(402),  ((ushort)(Data[i++] >> 16)),
-                Environment.NewLine,                 tl(416), ((ushort)Data[i])
+                tr, Environment.NewLine,                 GetText(370), ((ushort)Data[i++]), Environment.NewLine,                 GetText(348), ((ushort)Data[i]),
+                Environment.NewLine,                 GetText(402),  ((ushort)(Data[i++] >> 16)),
+                Environment.NewLine,                 GetText(416), ((ushort)Data[i])
             };
             return (string)string.Concat(ol.ToArray());
         }
@@ -59,7 +59,7 @@ namespace UffTool.Elements
         {
             get
             {
-                return tl(2874);
+                return GetText(2874);
             }
         }
 

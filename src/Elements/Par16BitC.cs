@@ -66,14 +66,14 @@ namespace UffTool.Elements
         {
             Int32 i = 1;
             
-            MyInfo = GetFirst4Fields(ref i, Data) + Environment.NewLine + tl(348) +
+            MyInfo = GetFirst4Fields(ref i, Data) + Environment.NewLine + GetText(348) +
                 Default;
         }
 
 
         public override String NodeName
         {
-            get { return tl(2912); }
+            get { return GetText(2912); }
         }
     }
 }

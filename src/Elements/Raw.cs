@@ -86,7 +86,7 @@ namespace UffTool.Elements
 
         public override String NodeName
         {
-            get { return tl(2898); }
+            get { return GetText(2898); }
         }
         public override String NodeInfo
         {

@@ -19,7 +19,7 @@ namespace UffTool.Elements
 
         public override String NodeName
         {
-            get { return tl(2952); }
+            get { return GetText(2952); }
         }
 
         public override String NodeInfo
@@ -48,7 +48,7 @@ namespace UffTool.Elements
 
         public override String NodeName
         {
-            get { return tl(2966); }
+            get { return GetText(2966); }
         }
 
         public override String NodeInfo

@@ -16,7 +16,7 @@ namespace UffTool.Elements
 
         public override String NodeName
         {
-            get { return tl(2980); }
+            get { return GetText(2980); }
         }
     }
 }

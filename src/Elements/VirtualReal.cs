@@ -256,7 +256,7 @@ namespace UffTool.Elements
         {
             get
             {
-                return tl(3002);
+                return GetText(3002);
             }
         }
 
@@ -292,8 +292,8 @@ namespace UffTool.Elements
         {
             int i = 0;
             info = GetFirst9Fields(ref i, Data) + Environment.NewLine + 
-                tl(1602) + Data[++i] + Environment.NewLine +
-                tl(1976) + Data[++i];
+                GetText(1602) + Data[++i] + Environment.NewLine +
+                GetText(1976) + Data[++i];
         }
     }
 }

@@ -97,7 +97,7 @@ namespace UffTool.Elements
         {
             get
             {
-                return tl(3030);
+                return GetText(3030);
             }
         }
 
@@ -113,10 +113,10 @@ namespace UffTool.Elements
         {
             int i = 0;
             info = GetFirst9Fields(ref i, Data) + Environment.NewLine +
-                tl(1602) + Int2ExtMul32 + Environment.NewLine +
-                tl(1976) + Int2ExtDiv32 + Environment.NewLine + 
-                tl(1666) + Int2ExtMul16 + Environment.NewLine +
-                tl(2008) + Int2ExtDiv16;
+                GetText(1602) + Int2ExtMul32 + Environment.NewLine +
+                GetText(1976) + Int2ExtDiv32 + Environment.NewLine + 
+                GetText(1666) + Int2ExtMul16 + Environment.NewLine +
+                GetText(2008) + Int2ExtDiv16;
         }
     }
 }

@@ -1,5 +1,4 @@
 using UffTool.UffSections.Helper;
-using System.Diagnostics.CodeAnalysis;
 
 namespace UffTool.UffSections
 {
@@ -10,17 +9,17 @@ namespace UffTool.UffSections
             switch (et)
             {
                 case eElementType.CScaleFloat:
-                    return (string)GetString(6156);
+                    return GetString(6156);
                 case eElementType.CLimitFloat:
-                    return (string)GetString(6184);
+                    return GetString(6184);
                 default:
                     return et.ToString();
             }
         }
 
-        internal static object GetString(int b)
+        internal static string GetString(int id)
         {
-            return btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(b);
+            return StringTable.GetText(id);
         }
     }
 }

@@ -336,7 +336,7 @@ namespace UffTool.UffSections
 
             private static string LoadString(int id)
             {
-                return btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(id) as string;
+                return StringTable.GetText(id);
             }
         }
 
