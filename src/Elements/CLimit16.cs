@@ -68,7 +68,7 @@ namespace UffTool.Elements
             Min = r.ReadUInt16();
             Max = r.ReadUInt16();
             ParAmount = r.ReadUInt16();
-            ParIdx = new ushort[(int)ParAmount];
+            ParIdx = new ushort[ParAmount];
             for (i = 0; i < ParAmount; i++)
                 ParIdx[i] = r.ReadUInt16();
             if ((ParAmount % 2) == 1)

@@ -83,7 +83,7 @@ namespace UffTool.Elements
             // add some values that has been calculated
             int p = 0, i;
             UInt32 x, y;
-            x = (UInt32)(int)this.Type;
+            x = (UInt32)this.Type;
             x |= ((UInt32)Size << 16);
             Data[p++] = x;
             x = 0;

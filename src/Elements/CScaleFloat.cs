@@ -112,9 +112,9 @@ namespace UffTool.Elements
             j = 0;
             for (int ix=0; ix<par.Length/2; ix++)
             {
-                uint uUnit = par[j++];
-                uUnit |= (uint)par[j++] << 16;
-                Data[i++] = uUnit;
+                uint pair = par[j++];
+                pair |= (uint)par[j++] << 16;
+                Data[i++] = pair;
             }
 
             BuildNodeInfo();
@@ -173,12 +173,12 @@ namespace UffTool.Elements
             {
                 FNodeInfo = FNodeInfo + System.Environment.NewLine + "Parameters =";
 
-                foreach (ushort unit in ParIdx)
+                foreach (ushort idx in ParIdx)
                 {
                     FNodeInfo = FNodeInfo + System.Environment.NewLine +
                         " [" +
-                        ElemHeader.GetGroup(unit) + ".0x" +
-                        ElemHeader.GetParIndex(unit) +
+                        ElemHeader.GetGroup(idx) + ".0x" +
+                        ElemHeader.GetParIndex(idx) +
                         "]";
                 }
             }

@@ -72,7 +72,7 @@ namespace UffTool.Elements
             Targets = r.ReadUInt16();
             SrcParIdx = r.ReadUInt16();
             r.ReadUInt16();
-            TgtParIdx = new ushort[(int)Targets];
+            TgtParIdx = new ushort[Targets];
             for (i = 0; i < Targets; i++)
                 TgtParIdx[i] = r.ReadUInt16();
             if ((Targets % 2) == 1)

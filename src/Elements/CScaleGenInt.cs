@@ -75,7 +75,7 @@ namespace UffTool.Elements
 			}
 		}
 
-		// EXT: Set Data
+		// Set Data
 		protected virtual void FillData()
 		{
 			int DataIdx = 0;
@@ -84,7 +84,7 @@ namespace UffTool.Elements
 			int TCnt;
 			uint TempValue2;
 
-			TempValue = (uint)(int)this.Type;
+			TempValue = (uint)this.Type;
 			TempValue |= (uint)this.Size << 16;
 			Data[DataIdx++] = TempValue;
 
@@ -115,7 +115,7 @@ namespace UffTool.Elements
 			this.ParAmount = r.ReadUInt16();
 			r.ReadUInt16();
 
-			this.ParIdx = new ushort[(int)this.ParAmount];
+			this.ParIdx = new ushort[this.ParAmount];
 			for (int i = 0; i < this.ParAmount; i++)
 			{
 				this.ParIdx[i] = r.ReadUInt16();
@@ -152,7 +152,7 @@ namespace UffTool.Elements
 			}
 		}
 
-		// EXT: virtual node name.
+		// Virtual node name.
 		public override string NodeName
 		{
 			get
@@ -161,7 +161,7 @@ namespace UffTool.Elements
 			}
 		}
 
-		// EXT: virtual node info.
+		// Virtual node info.
 		public override string NodeInfo
 		{
 			get

@@ -18,7 +18,7 @@ namespace UffTool.Elements
 			this.FillData();
 		}
 
-		// EXT: Set Data
+		// Set Data
 		protected override void FillData()
 		{
 			int DataIdx = 0;
@@ -32,7 +32,7 @@ namespace UffTool.Elements
 			int TCnt;
 			uint TempValue2;
 
-			TempValue = (uint)(int)this.Type;
+			TempValue = (uint)this.Type;
 			TempValue |= (uint)this.Size << 16;
 			Data[DataIdx++] = TempValue;
 
@@ -63,7 +63,7 @@ namespace UffTool.Elements
 			this.DispTypeUnit = r.ReadUInt16();
 			this.ParAmount = r.ReadUInt16();
 
-			this.ParIdx = new ushort[(int)this.ParAmount];
+			this.ParIdx = new ushort[this.ParAmount];
 			for (int i = 0; i < this.ParAmount; i++)
 			{
 				this.ParIdx[i] = r.ReadUInt16();
@@ -100,7 +100,7 @@ namespace UffTool.Elements
 			}
 		}
 
-		// EXT: virtual node name.
+		// Virtual node name.
 		public override string NodeName
 		{
 			get
@@ -109,7 +109,7 @@ namespace UffTool.Elements
 			}
 		}
 
-		// EXT: virtual node info.
+		// Virtual node info.
 		public override string NodeInfo
 		{
 			get

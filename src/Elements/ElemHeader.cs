@@ -203,25 +203,25 @@ namespace UffTool.Elements
 		private static string GetFlags(uint b)
 		{
 			byte[] data = BitConverter.GetBytes(b);
-			BitArray myBA = new BitArray(data);
+			BitArray bits = new BitArray(data);
 
             return 	Environment.NewLine +
 					"Device              " + (UffTool.Sections.eInternalType)GetBits(data[0], 0, 4) + Environment.NewLine +
-					"    Bit  8 :            Remote controlled modal test             " + myBA[8] + Environment.NewLine +
-					"    Bit  9 :            Transient capture mode                   " + myBA[9] + Environment.NewLine +
-					"    Bit 10 :            Windowing                                " + myBA[10] + Environment.NewLine +
+					"    Bit  8 :            Remote controlled modal test             " + bits[8] + Environment.NewLine +
+					"    Bit  9 :            Transient capture mode                   " + bits[9] + Environment.NewLine +
+					"    Bit 10 :            Windowing                                " + bits[10] + Environment.NewLine +
 					"Unit                " + GetBits(data[1], 3, 3) + Environment.NewLine +
-					"    Bit 14 :            Truncation                               " + myBA[14] + Environment.NewLine +
-					"    Bit 15 :            Shift                                    " + myBA[15] + Environment.NewLine +
-					"    Bit 21 :            " + myBA[21] + Environment.NewLine +
-					"    Bit 22 :            " + myBA[22] + Environment.NewLine +
-					"    Bit 25 :            " + myBA[25] + Environment.NewLine +
-					"    Bit 26 :            " + myBA[26] + Environment.NewLine +
-					"    Bit 27 :            " + myBA[27] + Environment.NewLine +
-					"    Bit 28 :            " + myBA[28] + Environment.NewLine +
-					"    Bit 29 :            " + myBA[29] + Environment.NewLine +
-				   	"    Bit 30 :            " + myBA[30] + Environment.NewLine +
-				   	"    Bit 31 :            " + myBA[31];
+					"    Bit 14 :            Truncation                               " + bits[14] + Environment.NewLine +
+					"    Bit 15 :            Shift                                    " + bits[15] + Environment.NewLine +
+					"    Bit 21 :            " + bits[21] + Environment.NewLine +
+					"    Bit 22 :            " + bits[22] + Environment.NewLine +
+					"    Bit 25 :            " + bits[25] + Environment.NewLine +
+					"    Bit 26 :            " + bits[26] + Environment.NewLine +
+					"    Bit 27 :            " + bits[27] + Environment.NewLine +
+					"    Bit 28 :            " + bits[28] + Environment.NewLine +
+					"    Bit 29 :            " + bits[29] + Environment.NewLine +
+				   	"    Bit 30 :            " + bits[30] + Environment.NewLine +
+				   	"    Bit 31 :            " + bits[31];
 		}
 
 		/// <summary>

@@ -134,21 +134,11 @@ namespace UffTool.Elements {
             int i = 0;
             if (Data == null) return "";
             i = 1;
-            object[] f = new object[13];            
-            f[0] = GetFirst9Fields(ref i, Data);
-            f[1] = Environment.NewLine;
-            f[2] = "Small.Int: ";
-            f[3] = Int2ExtMul32;
-                        f[4] = Environment.NewLine;
-            f[5] = "Small.Ext: ";
-            f[6] = Ext2IntMul32;
-                        f[7] = Environment.NewLine;
-            f[8] = "Unsigned.Int: ";
-            f[9] = Int2ExtMul16;
-                        f[10] = Environment.NewLine;
-            f[11] = "Unsigned.Ext: ";
-            f[12] = Ext2IntMul16;
-            return string.Concat(f);
+            return GetFirst9Fields(ref i, Data) + Environment.NewLine +
+                "Small.Int: " + Int2ExtMul32 + Environment.NewLine +
+                "Small.Ext: " + Ext2IntMul32 + Environment.NewLine +
+                "Unsigned.Int: " + Int2ExtMul16 + Environment.NewLine +
+                "Unsigned.Ext: " + Ext2IntMul16;
         }
 
     }

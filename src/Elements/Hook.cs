@@ -8,7 +8,7 @@ namespace UffTool.Elements
         /// <summary>
         /// Contains additional info of the element
         /// </summary>
-        private string eInfo;
+        private string info;
 
         //special properties, unique to the element
         private ushort parAmount;
@@ -50,7 +50,7 @@ namespace UffTool.Elements
             FWPostOffsetTL = r.ReadUInt32();
             FWPostOffsetBG = r.ReadUInt32();
 
-            ParIdx = new ushort[(int)ParAmount];
+            ParIdx = new ushort[ParAmount];
 
             for (i = 0; i < ParAmount; i++)
                 ParIdx[i] = r.ReadUInt16();
@@ -108,18 +108,18 @@ namespace UffTool.Elements
 
         private void GetHookInfo()
         {
-            eInfo = "FW_PreOffset: " + FW_PreOffset + Environment.NewLine +
+            info = "FW_PreOffset: " + FW_PreOffset + Environment.NewLine +
                     "FW_PostOffsetTL: " + FW_PostOffsetTL + Environment.NewLine +
                     "FW_PostOffsetBG: " + FW_PostOffsetBG;
 
             if (ParAmount <= 0)
                 return;
 
-            eInfo = eInfo + Environment.NewLine + "ParList: ";
+            info = info + Environment.NewLine + "ParList: ";
 
             foreach (ushort parIdx in ParIdx)
             {
-                eInfo += Environment.NewLine + "Group: " + GetGroup(parIdx) + "; Param: " + GetParIndex(parIdx) + ";";
+                info += Environment.NewLine + "Group: " + GetGroup(parIdx) + "; Param: " + GetParIndex(parIdx) + ";";
             }
         }
 
@@ -141,7 +141,7 @@ namespace UffTool.Elements
         {
             get
             {
-                return eInfo;
+                return info;
             }
         }
     }

@@ -130,7 +130,7 @@ namespace UffTool.Elements
 
         foreach (ushort idx in ParIdx)
         {
-          m_nodeInfo = string.Concat(m_nodeInfo, Environment.NewLine, "Group: ", ElemHeader.GetGroup(idx), ", Index: ", ElemHeader.GetParIndex(idx), "");
+          m_nodeInfo = m_nodeInfo + Environment.NewLine + "Group: " + ElemHeader.GetGroup(idx) + ", Index: " + ElemHeader.GetParIndex(idx);
         }
       }
     }
@@ -146,7 +146,7 @@ namespace UffTool.Elements
       Int32 count = first.Count + second.Count;
       Int32 i = 0, k = 0;
 
-      if (count % 2 == 0x001)
+      if (count % 2 == 1)
       {
         ++count;
       }
@@ -164,7 +164,7 @@ namespace UffTool.Elements
         tmp[i++] = val;
       }
 
-      for (i = 0; i < count / 0x0002; ++i)
+      for (i = 0; i < count / 2; ++i)
       {
         ret[i] = tmp[k++];
         ret[i] |= ((UInt32)tmp[k++]) << 16;
@@ -199,7 +199,7 @@ namespace UffTool.Elements
         ParIdx[i] = r.ReadUInt16();
       }
 
-      if (((ValueAmount + ParameterAmount) % 2) == 0x0001)
+      if (((ValueAmount + ParameterAmount) % 2) == 1)
       {
         r.ReadUInt16();
 

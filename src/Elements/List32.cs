@@ -60,17 +60,9 @@ namespace UffTool.Elements
             {
                 hasValues = true;
                 info = "Values: ";
-                uint[] array = Values;
-                for (int num3 = 0; num3 < array.Length; num3++)
+                foreach (uint value in Values)
                 {
-                    uint num4 = array[num3];
-                    info = string.Concat(new string[]
-                    {
-                        info,
-                        Environment.NewLine,
-                        "Values:0x",
-                        num4.ToString("X8")
-                    });
+                    info = info + Environment.NewLine + "Values:0x" + value.ToString("X8");
                 }
             }
             if (ParameterAmount > 0)
@@ -83,20 +75,9 @@ namespace UffTool.Elements
                 {
                     info = info + "Parameters: ";
                 }
-                ushort[] parIdx = ParIdx;
-                for (int num = 0; num < parIdx.Length; num++)
+                foreach (ushort idx in ParIdx)
                 {
-                    ushort num2 = parIdx[num];
-                    info = string.Concat(new object[]
-                    {
-                        info,
-                        Environment.NewLine,
-                        "Parameter ",
-                        GetGroup(num2),
-                        ".",
-                        GetParIndex(num2),
-                        " "
-                    });
+                    info = info + Environment.NewLine + "Parameter " + GetGroup(idx) + "." + GetParIndex(idx) + " ";
                 }
             }
         }
@@ -109,7 +90,7 @@ namespace UffTool.Elements
             Size += (ushort)(ValueAmount * 2 + ParameterAmount);
             Data = new UInt32[(Size + 1) / 2];
             Values = new UInt32[ValueAmount];
-            ParIdx = new UInt16[(int)ParameterAmount];
+            ParIdx = new UInt16[ParameterAmount];
             p = 0;
             while (p < ValueAmount)
             {
@@ -162,13 +143,7 @@ namespace UffTool.Elements
         {
             get
             {
-                object[] array = new object[5];
-                array[0] = " Val=";
-                array[1] = this.ValueAmount;
-                array[2] = " Per=";
-                array[3] = this.ParameterAmount;
-                array[4] = "";
-                return string.Concat(array);
+                return " Val=" + this.ValueAmount + " Per=" + this.ParameterAmount;
             }
         }
     }

@@ -15,7 +15,7 @@ namespace UffTool.Elements
         {
             get
             {
-                return "Listfw " + Targets + "";
+                return "Listfw " + Targets;
             }
         }
     }

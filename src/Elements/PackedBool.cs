@@ -98,7 +98,7 @@ namespace UffTool.Elements
             q = IntVarMemCr;
             q |= ((uint)ParIdx << 16);
             Data[i++] = q;
-            Data[i++] = (uint)flags;
+            Data[i++] = flags;
             Data[i++] = VarOffset;
             q = DispTypeUnit;
             Data[i++] = q;
@@ -133,8 +133,8 @@ namespace UffTool.Elements
             IntVarMemCr = r.ReadUInt16();
             ParIdx = r.ReadUInt16();
             flags = r.ReadUInt32();
-            byte[] subr = BitConverter.GetBytes(flags);
-            Flags = new BitArray(subr);
+            byte[] flagBytes = BitConverter.GetBytes(flags);
+            Flags = new BitArray(flagBytes);
             VarOffset = r.ReadUInt32();
             DispTypeUnit = r.ReadUInt16();
             r.ReadUInt16();

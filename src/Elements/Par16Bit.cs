@@ -24,8 +24,8 @@ namespace UffTool.Elements
             IntVarMemCr = r.ReadUInt16();
             ParIdx = r.ReadUInt16();
             flags = r.ReadUInt32();
-            byte[] subr = BitConverter.GetBytes(flags);
-            Flags = new BitArray(subr);
+            byte[] flagBytes = BitConverter.GetBytes(flags);
+            Flags = new BitArray(flagBytes);
             VarOffset = r.ReadUInt32();
             DispTypeUnit = r.ReadUInt16();
             r.ReadUInt16();
@@ -43,15 +43,10 @@ namespace UffTool.Elements
         {
             if (Data == null) return "";
             int i = 1;
-            string tr = GetFirst4Fields(ref i, Data);
-
-            List<object> ol = new List<object>()
-            {
-                tr, Environment.NewLine,                 GetText(370), ((ushort)Data[i++]), Environment.NewLine,                 GetText(348), ((ushort)Data[i]),
-                Environment.NewLine,                 GetText(402),  ((ushort)(Data[i++] >> 16)),
-                Environment.NewLine,                 GetText(416), ((ushort)Data[i])
-            };
-            return (string)string.Concat(ol.ToArray());
+            return GetFirst4Fields(ref i, Data) + Environment.NewLine + GetText(370) + (ushort)Data[i++] +
+                Environment.NewLine + GetText(348) + (ushort)Data[i] +
+                Environment.NewLine + GetText(402) + (ushort)(Data[i++] >> 16) +
+                Environment.NewLine + GetText(416) + (ushort)Data[i];
         }
 
 
@@ -72,7 +67,7 @@ namespace UffTool.Elements
             q = IntVarMemCr;
             q |= ((uint)ParIdx << 16);
             Data[i++] = q;
-            Data[i++] = (uint)flags;
+            Data[i++] = flags;
             Data[i++] = VarOffset;
             q = DispTypeUnit;
             Data[i++] = q;

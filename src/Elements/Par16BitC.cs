@@ -24,10 +24,10 @@ namespace UffTool.Elements
             : base(UffSections.eElementType.Par16BitC, intVarMemCr, parIdx, flags, varOffset)
         {
             Default = defaultVal;
-            ReadStuff();
+            LoadData();
         }
 
-        private void ReadStuff()
+        private void LoadData()
         {
             int i=0;
             UInt32 z;
@@ -59,7 +59,7 @@ namespace UffTool.Elements
             ParamIndex = GetParIndex(ParIdx);
             Group = GetGroup(ParIdx);
             Data = new UInt32[Size / 2];
-            ReadStuff();
+            LoadData();
         }
 
         private void FillInfo()

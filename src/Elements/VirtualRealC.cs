@@ -116,10 +116,10 @@ namespace UffTool.Elements
             // add some values that has been calculated
             int p = 0;
             UInt32 x;
-            x = (UInt32)(int)this.Type;
+            x = (UInt32)this.Type;
             x |= ((UInt32)Size << 16);
             Data[p++] = x;
-            x = (UInt32)(ushort)(IntVarMemCr);
+            x = IntVarMemCr;
             x |= ((UInt32)ParIdx << 16);
             Data[p++] = x;
             Data[p++] = this.flags;

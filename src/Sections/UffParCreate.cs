@@ -102,9 +102,9 @@ namespace UffTool.Sections
         /// <param name="mainTreeNode"></param>
         private static void TreeChildAdd(ElemHeader elHeader, UffTreeNode mainTreeNode)
         {
-            UffTreeNode xx = new UffTreeNode(elHeader.NodeName, "");
-            xx.AddChildNode(new UffTreeNode("", elHeader.NodeInfo));
-            mainTreeNode.AddChildNode(xx);
+            UffTreeNode elemNode = new UffTreeNode(elHeader.NodeName, "");
+            elemNode.AddChildNode(new UffTreeNode("", elHeader.NodeInfo));
+            mainTreeNode.AddChildNode(elemNode);
         }
 
 
@@ -144,9 +144,9 @@ namespace UffTool.Sections
                         Resets.Add(new ResetElem());                        
                         break;
                     case eElementType.Group:
-                        Group REDgr = new Group();
-                        REDgr.DeSerialize(reader);
-                        Groups.Add(REDgr);
+                        Group group = new Group();
+                        group.DeSerialize(reader);
+                        Groups.Add(group);
                         break;
 
                     // Params inside
@@ -258,15 +258,15 @@ namespace UffTool.Sections
                     // Hooks inside
                     case eElementType.Hook:
                         
-                        Hook FForHook = new Hook();
-                        FForHook.DeSerialize(reader);
-                        Hooks.Add(FForHook);  
+                        Hook hook = new Hook();
+                        hook.DeSerialize(reader);
+                        Hooks.Add(hook);  
                         break;
                     case eElementType.HookFw:
                         
-                        HookFw FFFwHook = new HookFw();
-                        FFFwHook.DeSerialize(reader);
-                        Hooks.Add(FFFwHook);                        
+                        HookFw hookFw = new HookFw();
+                        hookFw.DeSerialize(reader);
+                        Hooks.Add(hookFw);                        
                         break;
 
                     // CScales inside
@@ -379,7 +379,7 @@ namespace UffTool.Sections
 
             ClientData = new uint[fixedHeaderLength];
 
-            ClientData[i] = (uint)ElemAmountTotal;
+            ClientData[i] = ElemAmountTotal;
             ClientData[i++] |= (uint)ClientId << 16;
 
             foreach (uint d in Resets.SelectMany(s => s.Data))
@@ -518,14 +518,14 @@ namespace UffTool.Sections
         /// <returns></returns>
         public eUffSecRetVal AddList16(ushort valueAmount, ushort parAmount, ushort[] values, ushort[] parIdx)
         {
-            List16 List16 = new List16(valueAmount, parAmount, values, parIdx);
-            if (SectionFullChecker(List16.Data.Length) == false)
+            List16 list16 = new List16(valueAmount, parAmount, values, parIdx);
+            if (SectionFullChecker(list16.Data.Length) == false)
             {
                 return eUffSecRetVal.SectionFull;
             }
             else
             {
-                Lists.Add(List16);
+                Lists.Add(list16);
                 return eUffSecRetVal.Ok;
             }
         }
@@ -539,14 +539,14 @@ namespace UffTool.Sections
         /// <returns></returns>
         public eUffSecRetVal AddList32(ushort valueAmount, ushort parAmount, uint[] values, ushort[] parIdx)
         {
-            List32 List32 = new List32(valueAmount, parAmount, values, parIdx);
-            if (SectionFullChecker(List32.Data.Length) == false)
+            List32 list32 = new List32(valueAmount, parAmount, values, parIdx);
+            if (SectionFullChecker(list32.Data.Length) == false)
             {
                 return eUffSecRetVal.SectionFull;
             }
             else
             {
-                Lists.Add(List32);
+                Lists.Add(list32);
                 return eUffSecRetVal.Ok;
             }
         }
@@ -1169,15 +1169,15 @@ namespace UffTool.Sections
         /// <returns></returns>
         public eUffSecRetVal AddListFw(ushort targets, ushort srcParIdx, ushort[] tgtParIdx)
         {
-            ListFw List = new ListFw(targets, srcParIdx, tgtParIdx);
+            ListFw listFw = new ListFw(targets, srcParIdx, tgtParIdx);
 
-            if (SectionFullChecker(List.Data.Length) == false)
+            if (SectionFullChecker(listFw.Data.Length) == false)
             {
                 return eUffSecRetVal.SectionFull;
             }
             else
             {
-                Lists.Add(List);
+                Lists.Add(listFw);
                 return eUffSecRetVal.Ok;
             }
         }

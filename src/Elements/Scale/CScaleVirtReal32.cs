@@ -1,8 +1,6 @@
 using System.IO;
 using System;
 
-#nullable disable
-
 namespace UffTool.Elements
 {
   public class CScaleVirtReal32 : CScaleGenInt
@@ -68,7 +66,7 @@ namespace UffTool.Elements
       Ext2IntDiv32 = r.ReadUInt32();
       ParAmount = r.ReadUInt16();
       r.ReadUInt16();
-      ParIdx = new ushort[(int) ParAmount];
+      ParIdx = new ushort[ParAmount];
       for (int index = 0; index < ParAmount; index++)
         ParIdx[index] = r.ReadUInt16();
       if (ParAmount % 2 == 1)
@@ -83,7 +81,7 @@ namespace UffTool.Elements
 
     private void BuildInfo()
     {
-      this.info = "Ext<->Int (Int2Ext * Ext / Ext2Int) " + (object) this.DispTypeUnit + Environment.NewLine + "Int2Ext Mul32 = " + (object) this.Int2ExtMul32 + Environment.NewLine + "Ext2Int Div32 = " + (object) this.Ext2IntDiv32;
+      this.info = "Ext<->Int (Int2Ext * Ext / Ext2Int) " + this.DispTypeUnit + Environment.NewLine + "Int2Ext Mul32 = " + this.Int2ExtMul32 + Environment.NewLine + "Ext2Int Div32 = " + this.Ext2IntDiv32;
       if (ParAmount <= 0U)
         return;
       this.info = this.info + Environment.NewLine + "Parameters:";
@@ -91,11 +89,11 @@ namespace UffTool.Elements
       for (int index = 0; index < parIdx.Length; index++)
       {
         ushort item = parIdx[index];
-        this.info = this.info + Environment.NewLine + "Idx: " + (object) ElemHeader.GetGroup(item) + ":" + (object) ElemHeader.GetParIndex(item);
+        this.info = this.info + Environment.NewLine + "Idx: " + ElemHeader.GetGroup(item) + ":" + ElemHeader.GetParIndex(item);
       }
     }
 
-    public override string NodeName => "ScaleGenericInt " + (object) this.ParAmount + "x Uint16 BigEndian>>SmallEndian";
+    public override string NodeName => "ScaleGenericInt " + this.ParAmount + "x Uint16 BigEndian>>SmallEndian";
 
     public override string NodeInfo => this.info;
   }

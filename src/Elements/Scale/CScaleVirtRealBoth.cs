@@ -74,17 +74,17 @@ namespace UffTool.Elements
     }
     void FillInfo()
     {
-      UInt16[] parAmounts;
+      UInt16[] parIdx;
       UInt16 p;
       Info = "Type: " + DispTypeUnit + Environment.NewLine + "int2ExtMul32: " + Int2ExtMul32 + Environment.NewLine + "int2ExtDiv32" + Int2ExtDiv32 +
           Environment.NewLine + "int2ExtMul16: " + Int2ExtMul16 + Environment.NewLine + "int2ExtDiv16: " + Int2ExtDiv16;
       if (ParAmount > 0)
       {
         Info += Environment.NewLine + "Parameters:";
-        parAmounts = ParIdx;
-        for (int i = 0; i < parAmounts.Length; i++)
+        parIdx = ParIdx;
+        for (int i = 0; i < parIdx.Length; i++)
         {
-          p = parAmounts[i];
+          p = parIdx[i];
           Info += Environment.NewLine + "group: " + ElemHeader.GetGroup(p) + "; i: " + ElemHeader.GetParIndex(p);
         }
       }
