@@ -103,7 +103,6 @@ namespace UffTool.UffSections
         {
             int cdLength = 0;
             Crc16 crc16;
-            uint[] array;
 
             if (ClientData != null)
                 cdLength = ClientData.Length;
@@ -130,12 +129,8 @@ namespace UffTool.UffSections
 
             writer.Write(this.Crc);
 
-            array = Data;
-
-            foreach (uint v in array)
+            foreach (uint v in Data)
                 writer.Write(v);
-
-            return;
         }
 
         /// <summary>
@@ -169,7 +164,6 @@ namespace UffTool.UffSections
             }
 
             SectionSize = (uint)(Length + cdLength);
-            return;
         }
 
         /// <summary>
@@ -238,13 +232,13 @@ namespace UffTool.UffSections
         /// <returns>Tree.</returns>
         public string ToString(int indent)
         {
-            string i = new String(' ', indent * 2);
+            string indentation = new String(' ', indent * 2);
 
             StringBuilder sb = new StringBuilder();
 
-                sb.AppendLine(i + this.NodeName);
+                sb.AppendLine(indentation + this.NodeName);
 
-                sb.AppendLine(i + "  " + this.NodeInfo);
+                sb.AppendLine(indentation + "  " + this.NodeInfo);
 
             foreach (UFFBase ufb in this.SubSections)
                 sb.Append(ufb.ToString(indent + 1));

@@ -29,16 +29,16 @@ namespace UffTool.UffSections
         #region Serialization/Deserialization
         public override void Serialize(BinaryWriter writer)
         {
-            MakeDAQDataHash();
+            BuildClientData();
             base.Serialize(writer);
         }
 
         public override void DeSerialize(BinaryReader reader)
         {
             NumberOfEvents = reader.ReadInt32();
-            int num = reader.ReadInt32();
+            int count = reader.ReadInt32();
             uint[] eventData = new uint[2];
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 // read event basic data
                 eventData[0] = reader.ReadUInt32();
@@ -51,7 +51,7 @@ namespace UffTool.UffSections
 
                 Events.Add(eventDef);
             }
-            MakeDAQDataHash();
+            BuildClientData();
             base.DeSerialize(reader);
         }
         #endregion
@@ -97,7 +97,7 @@ namespace UffTool.UffSections
             }
         }
         
-        void MakeDAQDataHash()
+        void BuildClientData()
         {
             int newLength;
             int ii = 0;
@@ -122,7 +122,7 @@ namespace UffTool.UffSections
             uint[] eventData;
             int len;
 
-            len = (int)(495 - 2 * NumberOfEventsInSection);
+            len = 495 - 2 * NumberOfEventsInSection;
             if (len < 2) return eUffSecRetVal.SectionFull;
 
             eventData = new uint[2];

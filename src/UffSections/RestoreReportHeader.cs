@@ -14,17 +14,9 @@ namespace UffTool.UffSections
 
 		public override string ToString()
 		{
-			return string.Concat(new object[]
-			{
-				"Activity source: ",
-				this.ActivitySource,
-				Environment.NewLine,
-				"Activity details: ",
-				this.getActivityDetails(),
-				Environment.NewLine,
-				"Activity outcome: ",
-				this.getActivityOutcome()
-			});
+			return "Activity source: " + this.ActivitySource + Environment.NewLine +
+				"Activity details: " + this.getActivityDetails() + Environment.NewLine +
+				"Activity outcome: " + this.getActivityOutcome();
 		}
 
 		private string getActivityDetails()

@@ -68,7 +68,7 @@ namespace UffTool.UffSections
 
 		public override void Serialize(BinaryWriter writer)
 		{
-			RecreateCLientData();
+			RecreateClientData();
 			base.Serialize(writer);
 		}
 
@@ -91,16 +91,12 @@ namespace UffTool.UffSections
 					counter++;
 				}
 
-				RecreateCLientData();
+				RecreateClientData();
 			}
 			else
 			{
-				object[] partsOfMessage = new object[4];
-				partsOfMessage[0] = "Expected 'Appl. Code Size' to be divisable by 4, but is: ";
-				partsOfMessage[1] = ApplCodeSize;
-				partsOfMessage[2] = ". This is not an embedded command of UFF 58B type, so there is something wrong ";
-				partsOfMessage[3] = sectionType;
-				throw new Exception(string.Concat(partsOfMessage));
+				throw new Exception("Expected 'Appl. Code Size' to be divisable by 4, but is: " + ApplCodeSize +
+					". This is not an embedded command of UFF 58B type, so there is something wrong " + sectionType);
 			}
 
 			base.DeSerialize(reader);
@@ -125,20 +121,10 @@ namespace UffTool.UffSections
 
         private string GetInfoText()
         {
-            object[] parts = new object[11];
-
-            parts[0] = "Application Code ID: ";
-            parts[1] = ProcessorType;
-            parts[2] = System.Environment.NewLine;
-            parts[3] = "Application Code Revision: ";
-            parts[4] = ProcessorRev;
-            parts[5] = System.Environment.NewLine;
-            parts[6] = "Application Code Size: ";
-            parts[7] = ApplCodeSize;
-            parts[8] = System.Environment.NewLine;
-            parts[9] = "Code block index: ";
-            parts[10] = CodeBlockIndex;
-            return string.Concat(parts);
+            return "Application Code ID: " + ProcessorType + System.Environment.NewLine +
+                "Application Code Revision: " + ProcessorRev + System.Environment.NewLine +
+                "Application Code Size: " + ApplCodeSize + System.Environment.NewLine +
+                "Code block index: " + CodeBlockIndex;
         }
 
         public override UffTreeNode GetNode()
@@ -167,16 +153,14 @@ namespace UffTool.UffSections
 			return ApplCode;
 		}
 
-        private void RecreateCLientData()
+        private void RecreateClientData()
         {
-            List<uint> cntr = new List<uint>();
-            cntr.Add(BitConverter.ToUInt32(BitConverter.GetBytes(ProcessorTypeRev), 0));
-            cntr.Add(BitConverter.ToUInt32(BitConverter.GetBytes(ApplCodeSize), 0));
-            cntr.Add(BitConverter.ToUInt32(BitConverter.GetBytes(CodeBlockIndex), 0));
-            List<UInt32> IntegerApplCode = new List<UInt32>();
-            IntegerApplCode.AddRange(ApplCode.Select(s => (UInt32)(s)));
-            cntr.AddRange(IntegerApplCode);
-            ClientData = cntr.ToArray();
+            List<uint> data = new List<uint>();
+            data.Add(BitConverter.ToUInt32(BitConverter.GetBytes(ProcessorTypeRev), 0));
+            data.Add(BitConverter.ToUInt32(BitConverter.GetBytes(ApplCodeSize), 0));
+            data.Add(BitConverter.ToUInt32(BitConverter.GetBytes(CodeBlockIndex), 0));
+            data.AddRange(ApplCode.Select(s => (UInt32)s));
+            ClientData = data.ToArray();
         }
     }
 }

@@ -18,8 +18,8 @@ namespace UffTool.UffSections
 
        public eUffSecRetVal Add(UInt32 id,UInt32 interval,UInt32 opening_id)
        {
-           int size = 496 - TimeLevels.Count * 2;
-           if (size < 2) return eUffSecRetVal.SectionFull;
+           int size = 496 - TimeLevels.Count * TimeLevel.MySize;
+           if (size < TimeLevel.MySize) return eUffSecRetVal.SectionFull;
            TimeLevels.Add(new TimeLevel(id, interval,opening_id));
            return eUffSecRetVal.Ok;
        }

@@ -91,7 +91,7 @@ namespace UffTool.UffSections
         {
             int indx = 0;
 
-            this.ClientData = new uint[2 * FaultDataItems.Count + 1];
+            this.ClientData = new uint[FaultDataItem.Size * FaultDataItems.Count + 1];
 
             //Number of data items
             this.ClientData[0] = (uint)FaultDataItems.Count;
@@ -116,28 +116,26 @@ namespace UffTool.UffSections
                 else
                 {
                     BytesData = BitConverter.GetBytes(dataItem.Id);
-                    this.ClientData[indx] = (uint)BitConverter.ToUInt16(BytesData, 0);
+                    this.ClientData[indx] = BitConverter.ToUInt16(BytesData, 0);
 
                     BytesData = BitConverter.GetBytes(dataItem.Group);
                     this.ClientData[indx++] |= (uint)BitConverter.ToUInt16(BytesData, 0) << 16;
 
                     BytesData = BitConverter.GetBytes(dataItem.Parameter);
-                    this.ClientData[indx] = (uint)BitConverter.ToUInt16(BytesData, 0);
+                    this.ClientData[indx] = BitConverter.ToUInt16(BytesData, 0);
                 }
 
-                this.ClientData[indx++] |= (dataItem.LogDisplayInfoAlways ? (uint)(65536) : 0); // To mark as log display info always
+                this.ClientData[indx++] |= (dataItem.LogDisplayInfoAlways ? 65536u : 0); // To mark as log display info always
 
             }
         }
 
         public eUffSecRetVal Add(UInt16 id, UInt16 group, UInt16 param, bool logDisplayInfoAlways)
         {
-            int avaliableBytes = 0;
-
-            avaliableBytes = 497 - this.sumBytes;
-            if (avaliableBytes >= 2)
+            int avaliableBytes = 497 - this.sumBytes;
+            if (avaliableBytes >= FaultDataItem.Size)
             {
-                this.sumBytes += 2;
+                this.sumBytes += FaultDataItem.Size;
 
                 //add data and return
                 try
@@ -166,12 +164,10 @@ namespace UffTool.UffSections
 
         public eUffSecRetVal AddFaultData(Int16 id, Int16 group, Int16 param, bool logDisplayInfoAlways)
         {
-            int avaliableBytes = 0;
-
-            avaliableBytes = 497 - this.sumBytes;
-            if (avaliableBytes >= 2)
+            int avaliableBytes = 497 - this.sumBytes;
+            if (avaliableBytes >= FaultDataItem.Size)
             {
-                this.sumBytes += 2;
+                this.sumBytes += FaultDataItem.Size;
 
                 // IDs, Groups or Params can be -ve. Therefore need an UID UGROUP and UPARAMETER
                 try

@@ -100,7 +100,7 @@ namespace UffTool.UffSections
         /// <returns>A string with node name type.</returns>
         public override string NodeName
 		{
-            get { return this.sectionType + "  ***GROUP*** " + this.Mappings.Count + ""; }
+            get { return this.sectionType + "  ***GROUP*** " + this.Mappings.Count; }
 		}
 		
         // ----------------------------------------------------------------------
@@ -165,8 +165,7 @@ namespace UffTool.UffSections
                 String data = "Group: " +
                     item.Group.ToString() +
                     "\t Param: " +
-                    item.Parameter.ToString() +
-                    "";
+                    item.Parameter.ToString();
 
                 ParamSubNode = new UffTreeNode(data, "");
 
@@ -204,9 +203,9 @@ namespace UffTool.UffSections
 
         void MakeNData()
         {
-            byte[] tst;
+            byte[] offsetBytes;
             
-            ClientData = new uint[4 * Mappings.Count + 1];
+            ClientData = new uint[ParamToApplVarMapData.Size * Mappings.Count + 1];
             ClientData[0] = (uint)Mappings.Count;
             int i = 1;
 
@@ -214,11 +213,11 @@ namespace UffTool.UffSections
             {
                 ClientData[i] = item.Group;
                 ClientData[i++] |= (uint)item.Parameter << 16;
-                ClientData[i] = (uint)item.VarSize;
+                ClientData[i] = item.VarSize;
                 ClientData[i++] |= (uint)item.VarAreaIndex << 16;
-                tst = BitConverter.GetBytes(item.VarOffset);
-                ClientData[i++] = BitConverter.ToUInt32(tst, 0);
-                ClientData[i] = (uint)item.ApplTaskId;
+                offsetBytes = BitConverter.GetBytes(item.VarOffset);
+                ClientData[i++] = BitConverter.ToUInt32(offsetBytes, 0);
+                ClientData[i] = item.ApplTaskId;
                 ClientData[i] |= ((uint)item.MapDirection << 16);
                 ClientData[i] |= ((uint)item.MapType << 17);
                 ClientData[i++] |= (uint)(item.BitNumber << 19);
@@ -227,11 +226,11 @@ namespace UffTool.UffSections
 
         public eUffSecRetVal AddMapping(UInt16 group, UInt16 param, UInt16 varSize, UInt16 areaIndex, int varOffset, ushort applTaskId, MapDirection mapDirection, MapType mapType, int bitNumber)
         {
-            int decrement = 497 - this.varSize;
+            int free = 497 - this.varSize;
 
-            if (decrement >= 4)
+            if (free >= ParamToApplVarMapData.Size)
             {
-                this.varSize += 4;
+                this.varSize += ParamToApplVarMapData.Size;
 
                 ParamToApplVarMapData pd = new ParamToApplVarMapData();
                 pd.Group = group;

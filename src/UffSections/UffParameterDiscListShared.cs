@@ -162,15 +162,7 @@ namespace UffTool.UffSections
         {
             get
             {
-                return string.Concat(new object[]
-                {
-                    sectionType,
-                    " - Group: ",
-                    ParamData.Count,
-                    ", Item: ",
-                    DataUInt32.Count,
-                    ""
-                });
+                return sectionType + " - Group: " + ParamData.Count + ", Item: " + DataUInt32.Count;
             }
         }
 

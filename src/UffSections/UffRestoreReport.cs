@@ -107,8 +107,7 @@ namespace UffTool.UffSections
         {
             get 
             {
-                string name = sectionType + "(" + Data.Count + ")";
-                return name;
+                return sectionType + "(" + Data.Count + ")";
             }
         }
 
@@ -157,9 +156,9 @@ namespace UffTool.UffSections
 
             //go over every data
             //we start at ClientData 1
-            int i2 = 1;
+            int index = 1;
             foreach (byte[] item in Data.Select(BitConverter.GetBytes))
-                ClientData[i2++] = BitConverter.ToUInt32(item, 0);
+                ClientData[index++] = BitConverter.ToUInt32(item, 0);
         }
         #endregion
 
