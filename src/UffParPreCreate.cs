@@ -80,7 +80,7 @@ namespace UffTool.UffSections
         /// <param name="reader"></param>
         public override void DeSerialize(BinaryReader reader)
         {
-            PreDefElem tempElem, element;
+            PreDefElem element;
             int counter;
 
             ElemCountTotal = reader.ReadUInt16();
@@ -95,8 +95,7 @@ namespace UffTool.UffSections
                 element.ElemData = reader.ReadUInt16();
                 element.Elems = reader.ReadUInt16();
                 element.ElemData2 = reader.ReadUInt16();
-                tempElem = element;
-                this.Elements.Add(tempElem);
+                this.Elements.Add(element);
                 clientDataLength += 2;
                 counter++;
             }
@@ -260,14 +259,12 @@ namespace UffTool.UffSections
             {
                 if (ReserveElementSpace())
                 {
-                    PreDefElem temppreparameter;
-                    var preparameterelemrecord = new PreDefElem();
-                    preparameterelemrecord.ElementType = newElement.elemType;
-                    preparameterelemrecord.ElemData = newElement.elemData;
-                    preparameterelemrecord.ElemData2 = newElement.elemData2;
-                    preparameterelemrecord.Elems = elemCount;
-                    temppreparameter = preparameterelemrecord;
-                    this.Elements.Add(temppreparameter);
+                    var preDefElem = new PreDefElem();
+                    preDefElem.ElementType = newElement.elemType;
+                    preDefElem.ElemData = newElement.elemData;
+                    preDefElem.ElemData2 = newElement.elemData2;
+                    preDefElem.Elems = elemCount;
+                    this.Elements.Add(preDefElem);
                 }
                 else
                 {

@@ -10,7 +10,7 @@ namespace UffTool.UffSections
     {
 		private bool _isCompressed;
 		private List<byte> _payload;
-		private List<byte> _decompressedPlayload;
+		private List<byte> _decompressedPayload;
 		private bool _autoCompress;
 		private bool _keepRawPayload;
 
@@ -30,12 +30,12 @@ namespace UffTool.UffSections
         {
 
 
-            if (_decompressedPlayload == null)
+            if (_decompressedPayload == null)
                 throw new Exception("No decompressed data available!");
 
             for (int i = offset; i < offset + count; i++)
             {
-                _decompressedPlayload.Add(chunk[i]);
+                _decompressedPayload.Add(chunk[i]);
             }
 
 
@@ -48,13 +48,13 @@ namespace UffTool.UffSections
                 if (!_autoCompress)
                     return _payload;
 
-                _decompressedPlayload = new List<byte>();
+                _decompressedPayload = new List<byte>();
                 Deflater deflater = new Deflater(CompressLevel.Default);
                 deflater.DataAvailable += decompressor_DataAvailable;
                 deflater.Add(_payload.ToArray());
                 deflater.Finish();
 
-                return _decompressedPlayload;
+                return _decompressedPayload;
             }
         }
 
@@ -135,13 +135,13 @@ namespace UffTool.UffSections
                     _payload = data;
                     return;
                 }
-                _decompressedPlayload = new List<byte>();
+                _decompressedPayload = new List<byte>();
                 Inflater inflater = new Inflater();
                 inflater.DataAvailable += decompressor_DataAvailable;
 
                 inflater.Add(data.ToArray());
                 inflater.Finish();
-                _payload = new List<byte>(_decompressedPlayload.ToArray());
+                _payload = new List<byte>(_decompressedPayload.ToArray());
             }
             else
             {

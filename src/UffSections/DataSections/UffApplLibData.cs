@@ -47,24 +47,24 @@ namespace UffTool.UffSections
 
         public override void DeSerialize(BinaryReader reader)
         {
-            int i = default(int);
+            int i;
             Count = reader.ReadInt32();
             CheckLength(reader, Count, 8);
             Libraries = new List<string>(Count);
             for (i = 0; i < Count; i++)
             {
                 BytesReader(reader);
-            };
+            }
         }
 
         void BytesReader(BinaryReader b)
         {
-            int length = default(int);
-            short[] version = default(short[]);
-            string text = default(string);
-            int j = default(int);
-            short[] name = default(short[]);
-            int i = default(int);
+            int length;
+            short[] version;
+            string text;
+            int j;
+            short[] name;
+            int i;
             length = b.ReadInt32();
             CheckLength(b, length, 2);
             name = new short[length];
@@ -76,7 +76,7 @@ namespace UffTool.UffSections
                 {
                     text += Char.ConvertFromUtf32(name[i]);
                 }
-            };
+            }
             entries.Add(name);
             text += "_";
             length = b.ReadInt32();
@@ -89,7 +89,7 @@ namespace UffTool.UffSections
                 {
                     text += Char.ConvertFromUtf32(version[j]);
                 }
-            };
+            }
             entries.Add(version);
             Libraries.Add(text);
         }
@@ -104,14 +104,13 @@ namespace UffTool.UffSections
         public override string NodeInfo
         {
             get {
-                string r = Libraries.Aggregate("", (Func<string, string, string>)AppendLine);
-                return r;
+                return Libraries.Aggregate("", AppendLine);
             }
         }
 
         public override UffTreeNode GetNode()
         {
-            UffTreeNode rootNode = default(UffTreeNode), childNode = default(UffTreeNode);
+            UffTreeNode rootNode, childNode;
             rootNode = new UffTreeNode(NodeName, "");
             childNode = new UffTreeNode("", NodeInfo);
             rootNode.AddChildNode(childNode);
@@ -121,8 +120,8 @@ namespace UffTool.UffSections
 
         public eUffSecRetVal AddLib(string name, string version)
         {
-            short[] nameData = default(short[]), versionData = default(short[]);
-            int size = default(int), free = default(int);
+            short[] nameData, versionData;
+            int size, free;
             if (name == null || version == null)
             {
                 throw new ArgumentException("Empty name section");
@@ -144,16 +143,16 @@ namespace UffTool.UffSections
 
         public eUffSecRetVal AddLib(string library)
         {
-            string[] parts = default(string[]);
-            int i = default(int), dots = default(int);
-            string version = default(string);
-            short[] nameData = default(short[]), versionData = default(short[]);
-            int size = default(int), free = default(int);
-            eUffSecRetVal result = default(eUffSecRetVal);
+            string[] parts;
+            int i, dots;
+            string version;
+            short[] nameData, versionData;
+            int size, free;
+            eUffSecRetVal result;
             string name = "";
             try
             {
-                int separators = library.Count((Func<char, bool>)IsUnderscore);
+                int separators = library.Count(IsUnderscore);
                 parts = library.Split('_');
                 for (i = 0; i < separators; i++)
                 {
@@ -162,13 +161,13 @@ namespace UffTool.UffSections
                         name += "_";
                     }
                     name += parts[i];
-                };
+                }
                 if (parts[separators].Length > 15)
                 {
                     throw new ArgumentException
                         ("The length of the field is greater than 15 in " + library);
                 }
-                dots = parts[separators].Count((Func<char, bool>)IsDot);
+                dots = parts[separators].Count(IsDot);
                 if (dots > 3)
                 {
                     throw new ArgumentException
@@ -204,20 +203,19 @@ namespace UffTool.UffSections
             return result;
         }
 
-        static short[] StrToShort(object str)
+        static short[] StrToShort(string str)
         {
-            UnicodeEncoding encoding = default(UnicodeEncoding);
-            byte[] arrInput = default(byte[]);
-            short[] arrOutput = default(short[]);
-            int i = default(int), j = default(int), rem = default(int), count = default(int);
+            UnicodeEncoding encoding;
+            byte[] arrInput;
+            short[] arrOutput;
+            int i, j, rem, count;
             encoding = new UnicodeEncoding();
             arrOutput = null;
             if (str == null)
             {
                 return arrOutput;
             }
-            arrInput = new byte[encoding.GetByteCount((string)str)];
-            arrInput = encoding.GetBytes((string)str);
+            arrInput = encoding.GetBytes(str);
             count = encoding.GetCharCount(arrInput);
             rem = count % 2;
             if (rem == 1)
@@ -236,8 +234,8 @@ namespace UffTool.UffSections
 
         internal int GetSize()
         {
-            int n = default(int);
-            int total = entries.Sum((Func<short[], int>)ArrayLength);
+            int n;
+            int total = entries.Sum(ArrayLength);
             n = total / 2;
             int remainder = total % 2;
             if (remainder == 1)
@@ -249,7 +247,7 @@ namespace UffTool.UffSections
 
         void SerializeHeader()
         {
-            int i = default(int), j = 0;
+            int i, j = 0;
             ClientData = new uint[GetSize() + 1];
             ClientData[0] = (uint)entries.Count / 2;
             i = 1;
@@ -266,7 +264,6 @@ namespace UffTool.UffSections
                     ClientData[i] = (uint)data[j];
                     if ((j + 1) >= data.Length)
                     {
-                        ClientData[i] = ClientData[i];
                         ClientData[i - 1]++;
                     }
                     else
@@ -307,9 +304,9 @@ namespace UffTool.UffSections
             return r == '.';
         }
 
-        static int ArrayLength(object r)
+        static int ArrayLength(short[] r)
         {
-            return ((Array)r).Length;
+            return r.Length;
         }
     }
 }
