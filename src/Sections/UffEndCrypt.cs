@@ -25,7 +25,7 @@ namespace UffTool.Sections
 		{
 			get
 			{
-				return string.Format("", new object[0]);
+				return "";
 			}
 		}
 
@@ -34,7 +34,7 @@ namespace UffTool.Sections
 			UFFBase.EncryptionOn = false;
 			this.buffer = new List<uint>();
 			this.SectionSize = UFFBase.sectionSize;
-			for (int i = 0; i < (long)(UFFBase.sectionSize - 3u); i++)
+			for (int i = 0; i < UFFBase.sectionSize - 3u; i++)
 			{
 				this.buffer.Add(reader.ReadUInt32());
 			}

@@ -126,8 +126,8 @@ namespace UffTool.UffSections
             
             DataHeader.ParameterSource = paramSrc;
 
-            byte[] dataBytes = (byte[])BitConverter.GetBytes(data);
-            Data = (UInt32)BitConverter.ToUInt32(dataBytes, 0);
+            byte[] dataBytes = BitConverter.GetBytes(data);
+            Data = BitConverter.ToUInt32(dataBytes, 0);
 
             Unit = unit;
 
@@ -145,8 +145,8 @@ namespace UffTool.UffSections
 
             DataHeader.ParameterSource = paramSrc;
 
-            byte[] dataBytes = (byte[])BitConverter.GetBytes(data);
-            Data = (UInt32)BitConverter.ToUInt32(dataBytes, 0);
+            byte[] dataBytes = BitConverter.GetBytes(data);
+            Data = BitConverter.ToUInt32(dataBytes, 0);
 
             Unit = unit;
 

@@ -7,11 +7,11 @@ namespace UffTool.UffSections
     public class ParameterStoreHeader
     {
         public ushort NumberOfParameters { get; internal set; }
-        public const byte FUNC_NOFLASH = (byte)0x01;
-        public const byte FUNC_INTERNAL_VALUE = (byte)0x02;
-        public const byte FUNC_SKIP_PROTECTS = (byte)0x04;
-        public const byte FUNC_DEFAULT_VALUE = (byte)0x08;
-        public const byte FUNC_NO_STOP_IF_ERROR = (byte)0x10;
+        public const byte FUNC_NOFLASH = 0x01;
+        public const byte FUNC_INTERNAL_VALUE = 0x02;
+        public const byte FUNC_SKIP_PROTECTS = 0x04;
+        public const byte FUNC_DEFAULT_VALUE = 0x08;
+        public const byte FUNC_NO_STOP_IF_ERROR = 0x10;
 
         public const byte FUNC_DEFVAL_NOFLASH = (FUNC_NOFLASH + FUNC_SKIP_PROTECTS + FUNC_DEFAULT_VALUE);
         public const byte FUNC_INTVAL_NOFLASH = (FUNC_NOFLASH + FUNC_INTERNAL_VALUE + FUNC_SKIP_PROTECTS);
@@ -44,7 +44,7 @@ namespace UffTool.UffSections
         public UInt32 ToUInt32()
         {
             UInt32 ret = 0;
-            ret |= (UInt32)NumberOfParameters;
+            ret |= NumberOfParameters;
             ret |= ((UInt32)Function << 16);
             ret |= ((UInt32)UffSource << 24);
             return ret;
@@ -70,7 +70,7 @@ namespace UffTool.UffSections
             Header = new ApplInfoHeader(reader.ReadUInt32());
             DeviceId = reader.ReadUInt32();
             DeviceVer = reader.ReadUInt32();
-            OverrideClientCount();
+            BuildClientData();
             base.DeSerialize(reader);
         }
 
@@ -102,11 +102,11 @@ namespace UffTool.UffSections
         }
         public override void Serialize(BinaryWriter writer)
         {
-            OverrideClientCount();
+            BuildClientData();
             base.Serialize(writer);
         }
 
-        private void OverrideClientCount()
+        private void BuildClientData()
         {
             ClientData = new UInt32[3];
             ClientData[0] = Header.HeaderUInt32;

@@ -131,7 +131,7 @@ namespace UffTool.UffSections
         /// <returns>Header section</returns>
         public UffTreeNode GetHeaderSectionNode()
         {
-            return (UffTreeNode)Header.GetNode();
+            return Header.GetNode();
         }
         /// <summary>
         /// build a section tree using a recursive method
@@ -141,7 +141,7 @@ namespace UffTool.UffSections
         /// <param name="crcError">is there a crc verify error</param>
         /// <param name="noUncompress">ignore compressed parameters</param>
         /// <returns></returns>
-        private static List<UFFBase> GenerateSectionTreeRec(int size, object reader, ref bool crcError, bool noUncompress = false)
+        private static List<UFFBase> GenerateSectionTreeRec(int size, BinaryReader reader, ref bool crcError, bool noUncompress = false)
         {
 
             uint crc = 0;
@@ -154,16 +154,16 @@ namespace UffTool.UffSections
             UFFBase newSection = null;
             // note: it is assumed that if statements are not
             // nested inside crypt sections
-            bool is_crypt_section = false;
+            bool nonUffDataCompressed = false;
 
             // index starts at 1 because the first section is always
             // the header section and therfore already processed at this point
             for (int i = 1; i < size; i++)
             {
-                crc = ((BinaryReader)reader).ReadUInt32();
+                crc = reader.ReadUInt32();
 
-                eUFFSectionType type = (eUFFSectionType)((BinaryReader)reader).ReadInt32();
-                UFFBase.sectionSize = ((BinaryReader)reader).ReadUInt32();
+                eUFFSectionType type = (eUFFSectionType)reader.ReadInt32();
+                UFFBase.sectionSize = reader.ReadUInt32();
                 switch (type)
                 {
                     case eUFFSectionType.UFFSEC_UFF_VERSION:
@@ -182,7 +182,7 @@ namespace UffTool.UffSections
                         break;
                     case eUFFSectionType.UFFSEC_IF:
                         UffIfSection ifsec = new UffIfSection();
-                        ifsec.DeSerialize((BinaryReader)reader);
+                        ifsec.DeSerialize(reader);
 
                         list.Add(ifsec);
 
@@ -202,7 +202,7 @@ namespace UffTool.UffSections
                         }
                         UffIfSection sec = stack.Pop();
                         UffIfEndSection endSection = new UffIfEndSection(0);
-                        endSection.DeSerialize((BinaryReader)reader);
+                        endSection.DeSerialize(reader);
 
                         if (sec.IfSectionId != endSection.IfSectionId)
                         {
@@ -274,7 +274,7 @@ namespace UffTool.UffSections
                         break;
 
                     case eUFFSectionType.UFFSEC_UFFEND_AND_GET_NONUFFDATA_FILEPOINTER:
-                        newSection = new UffEndAndNonUffData(is_crypt_section, noUncompress);
+                        newSection = new UffEndAndNonUffData(nonUffDataCompressed, noUncompress);
                         break;
 
                     case eUFFSectionType.UFFSEC_NONUFFDATA_INFO:
@@ -337,12 +337,12 @@ namespace UffTool.UffSections
 
                 }
                 newSection.Crc = crc;
-                newSection.DeSerialize((BinaryReader)reader);
+                newSection.DeSerialize(reader);
                 list.Add(newSection);
 
                 if (type == eUFFSectionType.UFFSEC_NONUFFDATA_INFO)
                 {
-                    is_crypt_section = ((UffNonUffDataInfo)newSection).NonUffDataCompressed;
+                    nonUffDataCompressed = ((UffNonUffDataInfo)newSection).NonUffDataCompressed;
                 }
 
                 if (newSection.Crc != crc)

@@ -5,14 +5,14 @@ namespace UffTool.UffSections
 {
     public class UffIfBreakExecution : UFFBase
     {
-		private int index;
+		private int clientDataCount;
 		private UInt32 ParameterAndGroup;
 		private UInt32 _selectorValue;
 
         public UffIfBreakExecution(byte group, byte parameterIndex, CompFunc comparisonFunc, UInt32 selectorValue)
         {
             sectionType = eUFFSectionType.UFFSEC_IF_BREAK_EXECUTION;
-            index = 2;
+            clientDataCount = 2;
             Group = group;
             ParameterIndex = parameterIndex;
             ComparisonFunc = comparisonFunc;
@@ -33,7 +33,7 @@ namespace UffTool.UffSections
             }
             set
             {
-                ParameterAndGroup |= (UInt32)value;
+                ParameterAndGroup |= value;
             }
         }
 
@@ -67,7 +67,7 @@ namespace UffTool.UffSections
         }
         private void CreateClientData()
         {
-            ClientData = new uint[index];
+            ClientData = new uint[clientDataCount];
             ClientData[0] = ParameterAndGroup;
             ClientData[1] = SelectorValue;
         }
@@ -90,17 +90,8 @@ namespace UffTool.UffSections
         {
             get
             {
-                object[] objArray = new object[9];
-                objArray[0] = "comp_func: ";
-                objArray[1] = ComparisonFunc;
-                objArray[2] = "\tParameter Index: ";
-                objArray[3] = ParameterIndex;
-                objArray[4] = "\tGroup: ";
-                objArray[5] = Group;
-                objArray[6] = "\tSelector Value: ";
-                objArray[7] = SelectorValue;
-                objArray[8] = "\r\n";
-                return string.Concat(objArray);
+                return "comp_func: " + ComparisonFunc + "\tParameter Index: " + ParameterIndex + "\tGroup: " + Group +
+                    "\tSelector Value: " + SelectorValue + "\r\n";
             }
         }
 

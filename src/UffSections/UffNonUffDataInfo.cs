@@ -65,12 +65,7 @@ namespace UffTool.UffSections
         {
             get
             {
-                return String.Concat(new object[] { 
-                        sectionType.ToString(), 
-                        "NonDriveSection = ", 
-                        this.NonUffDataType,
-                        System.Environment.NewLine
-                        });
+                return sectionType.ToString() + "NonDriveSection = " + this.NonUffDataType + System.Environment.NewLine;
             }
         }
 

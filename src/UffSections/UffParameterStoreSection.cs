@@ -262,21 +262,19 @@ namespace UffTool.UffSections
         public void SetBaseData()
         {
             int index = 0;
-            byte Type;
 
             ClientData = new UInt32[GetClientDataLen() + 1];
-            index = 0;
 
             ClientData[index++] = ParameterHeader.ToUInt32();
 
             foreach (ParameterStoreData obj in ParameterData)
             {
                 ClientData[index++] = obj.Header;
-                switch (Type = (byte)obj.DataHeader.DataType)
+                switch (obj.DataHeader.DataType)
                 {
-                    case (byte)ValueDataType.VT_CHAR:
-                    case (byte)ValueDataType.VT_UCHAR:
-                    case (byte)ValueDataType.VT_ACTIVE_CHAR:
+                    case ValueDataType.VT_CHAR:
+                    case ValueDataType.VT_UCHAR:
+                    case ValueDataType.VT_ACTIVE_CHAR:
                         // one value
                         ClientData[index++] = obj.Data;
                         break;
@@ -386,7 +384,7 @@ namespace UffTool.UffSections
                         sb.AppendLine("  $" + FUNC_NO_STOP_IF_ERROR.ToString("X") + " : No stop if error is set");
                     sb.AppendLine("  Parameter Value   : " + d.Data);
                 });
-                return sb.ToString(); ;
+                return sb.ToString();
             }
         }		
 

@@ -20,7 +20,7 @@ namespace UffTool.UffSections
         StiCheck = 7,
         Impuls48 = 8
     }
-    #endregion EnuumVersionId
+    #endregion EnumVersionId
 
     #region enumOperationScope
     /// <summary>
@@ -112,7 +112,7 @@ namespace UffTool.UffSections
         eState m_eState6;
 
         //version check method 
-        eVerCheckMethod m_eVasionCheckingMethod;
+        eVerCheckMethod m_eVersionCheckingMethod;
 
         uint[] m_rgExtendedVersion;
         #endregion backing fields
@@ -201,7 +201,7 @@ namespace UffTool.UffSections
         /// <summary>
         /// version checking method
         /// </summary>
-        public eVerCheckMethod VersionCheckingMethod { get { return m_eVasionCheckingMethod; } set { m_eVasionCheckingMethod = value; } }
+        public eVerCheckMethod VersionCheckingMethod { get { return m_eVersionCheckingMethod; } set { m_eVersionCheckingMethod = value; } }
 
         /// <summary>
         /// extended version data that follows the version data in the section.
@@ -340,7 +340,7 @@ namespace UffTool.UffSections
                 ClientData[1] |= (uint)m_eState4 << 3;
                 ClientData[1] |= (uint)m_eState5 << 4;
                 ClientData[1] |= (uint)m_eState6 << 5;
-                ClientData[1] |= (uint)m_eVasionCheckingMethod << 6;
+                ClientData[1] |= (uint)m_eVersionCheckingMethod << 6;
 
                 int i = 2;
                 foreach (uint elem in Data)
