@@ -36,7 +36,7 @@ namespace UffTool.UffSections
             {
                 throw new InvalidDataException("unkown UffSectionDataType " + i);
             }
-            (Data as GenericData).Derialize(new BinaryReader(new MemoryStream(reader.ReadBytes((int)(UFFBase.sectionSize - 3) * 4 - 2))));
+            (Data as GenericData).DeSerialize(new BinaryReader(new MemoryStream(reader.ReadBytes((int)(UFFBase.sectionSize - 3) * 4 - 2))));
             UpdateClientData();
             base.DeSerialize(reader);
         }
@@ -221,7 +221,7 @@ namespace UffTool.UffSections
                 return sb.ToString();
             }
 
-            public void Derialize(BinaryReader rd)
+            public void DeSerialize(BinaryReader rd)
             {
                 while (rd.BaseStream.Position < rd.BaseStream.Length - 4L)
                 {
@@ -235,7 +235,7 @@ namespace UffTool.UffSections
                         case IDataType.LIST:
                             {
                                 IGenericData genericData = AddListElement(key);
-                                (genericData as GenericData).Derialize(new BinaryReader(new MemoryStream(array)));
+                                (genericData as GenericData).DeSerialize(new BinaryReader(new MemoryStream(array)));
                                 break;
                             }
                         case IDataType.I32:
@@ -265,38 +265,37 @@ namespace UffTool.UffSections
                 WriteEntries(wr, listVals, IDataType.LIST);
             }
 
-            private void WriteEntries<T>(BinaryWriter b, Dictionary<string, T> c, IDataType d)
+            private void WriteEntries<T>(BinaryWriter b, Dictionary<string, T> values, IDataType dataType)
             {
-                foreach (string text in c.Keys)
+                foreach (string text in values.Keys)
                 {
                     List<byte> list = Encoding.UTF8.GetBytes(text).ToList();
                     while (list.Count % 4 != 0)
                     {
                         list.Add(0);
                     }
-                    b.Write((ushort)d);
+                    b.Write((ushort)dataType);
                     b.Write((ushort)list.Count);
-                    IDataType iDataType = d;
-                    switch (iDataType)
+                    switch (dataType)
                     {
                         case IDataType.U32:
                             b.Write(4);
                             b.Write(list.ToArray());
-                            b.Write((uint)Convert.ChangeType(c[text], typeof(T)));
+                            b.Write((uint)Convert.ChangeType(values[text], typeof(T)));
                             break;
                         case IDataType.I32:
                             b.Write(4);
                             b.Write(list.ToArray());
-                            b.Write((int)Convert.ChangeType(c[text], typeof(T)));
+                            b.Write((int)Convert.ChangeType(values[text], typeof(T)));
                             break;
                         case IDataType.FLOAT:
                             b.Write(4);
                             b.Write(list.ToArray());
-                            b.Write((float)Convert.ChangeType(c[text], typeof(T)));
+                            b.Write((float)Convert.ChangeType(values[text], typeof(T)));
                             break;
                         case IDataType.STRING:
                             {
-                                List<byte> list2 = Encoding.UTF8.GetBytes((string)Convert.ChangeType(c[text], typeof(T))).ToList();
+                                List<byte> list2 = Encoding.UTF8.GetBytes((string)Convert.ChangeType(values[text], typeof(T))).ToList();
                                 while (list2.Count % 4 != 0)
                                 {
                                     list2.Add(0);
@@ -310,7 +309,7 @@ namespace UffTool.UffSections
                             {
                                 MemoryStream memoryStream = new MemoryStream();
                                 BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
-                                GenericData obj = c[text] as GenericData;
+                                GenericData obj = values[text] as GenericData;
                                 obj.Serialize(binaryWriter);
                                 while (binaryWriter.BaseStream.Length % 4L != 0L)
                                 {

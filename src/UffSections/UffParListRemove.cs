@@ -72,14 +72,14 @@ namespace UffTool.UffSections
 
             if (total >= req)
             {
-                uint p = (uint)elementCount;
+                uint p = elementCount;
                 p |= (uint)operation<<16;
                 p |= (uint)((checkValueFmt?1:0)<<24);
                 mParamList.Add(p);                                
 
-                p = (uint)parIdx;
-                p |= (uint)((uint)source<<16);
-                p |= (uint)((uint)dataType<<24);
+                p = parIdx;
+                p |= (uint)source<<16;
+                p |= (uint)dataType<<24;
                 mParamList.Add(p);
 
                 mParamList.Add(valueFmtInfo);
@@ -204,22 +204,16 @@ namespace UffTool.UffSections
 
         private static string Concatenate(IEnumerable<uint> items)
         {
-            string value = "";
-            return items.Aggregate(value, (v, curr) => v + curr + Environment.NewLine);
+            return items.Aggregate("", (v, curr) => v + curr + Environment.NewLine);
 
         }
 
         private static string ElementToString(ListRemoveElement element, ref bool hasElements) { 
-            string ret=string.Concat(
-                new object[] 
-			{ 
-            "Operation: ", element.Operation, Environment.NewLine, 
-            "Check Value Format: ", element.CheckValueFmt, Environment.NewLine, 
-            "Source: ", element.Source, Environment.NewLine, 
-            "Data Type: ", element.DataType, Environment.NewLine, 
-            "Value Format Info: ", element.ValueFmtInfo
-			}
-            );
+            string ret = "Operation: " + element.Operation + Environment.NewLine +
+                "Check Value Format: " + element.CheckValueFmt + Environment.NewLine +
+                "Source: " + element.Source + Environment.NewLine +
+                "Data Type: " + element.DataType + Environment.NewLine +
+                "Value Format Info: " + element.ValueFmtInfo;
             hasElements = element.Elements.Count > 0;
             return ret;
 	     }

@@ -174,7 +174,6 @@ namespace UffTool.UffSections
             UInt32 fieldBuffer;
             byte numberOfDefinitions;
             int moveSets;
-            FileApplicationType appType = FileApplicationType.MacroFile;
 
             fieldBuffer = reader.ReadUInt32();
             // number of extra set definition to read
@@ -187,8 +186,7 @@ namespace UffTool.UffSections
             activeSet2MacroIndexBitset = new BitArray(new Int32[1] { reader.ReadInt32() });
             for (moveSets = 0; moveSets < numberOfDefinitions; moveSets++)
             {
-                appType = fileApplicationType;
-                if (appType != FileApplicationType.MenuSetFile)
+                if (fileApplicationType != FileApplicationType.MenuSetFile)
                     throw new Exception(String.Concat(sectionType.ToString(), " - extra definitions are not allowed for ", fileApplicationType));
                 visibilitySetDefs.Add(new ExtraDefinitionVisibilitySet(reader));
             }
@@ -251,8 +249,8 @@ namespace UffTool.UffSections
         public override string NodeName
         {
             get {
-                return string.Concat(new object[] { sectionType.ToString(), " - Scope for ", Environment.NewLine,
-                                                     "Application: ", fileApplicationType, ", Level: ", visibilityLevel });
+                return sectionType.ToString() + " - Scope for " + Environment.NewLine +
+                       "Application: " + fileApplicationType + ", Level: " + visibilityLevel;
             }
         }
 
@@ -264,7 +262,6 @@ namespace UffTool.UffSections
             get {
                 StringBuilder fileDescription;
                 Int32 bitIndex;
-                FileApplicationType l_Type;
 
                 fileDescription = new StringBuilder();
 
@@ -288,8 +285,7 @@ namespace UffTool.UffSections
                     fileDescription.AppendLine(String.Concat("Bit:(", bitIndex.ToString().PadRight(2), "), Value:", activeSet2MacroIndexBitset[bitIndex]));
                 }
 
-                l_Type = fileApplicationType;
-                if (l_Type == FileApplicationType.MenuSetFile)
+                if (fileApplicationType == FileApplicationType.MenuSetFile)
                 {
                     foreach (var addSummaSet in visibilitySetDefs)
                     {
@@ -359,7 +355,7 @@ namespace UffTool.UffSections
             {
                 return new List<UInt32>() {
                     ((uint)SetNumber << 24)|PassCode,
-                    (uint)MoveFromSets
+                    MoveFromSets
                 };
             }
 

@@ -58,7 +58,7 @@ namespace UffTool.UffSections
         {
             ParamIndex = reader.ReadByte();
             GroupIndex = reader.ReadByte();
-            Type = ((eEntryType)(reader.ReadByte()));
+            Type = (eEntryType)reader.ReadByte();
             UffSource = reader.ReadByte();
 
             uint count = reader.ReadUInt32();
@@ -67,7 +67,7 @@ namespace UffTool.UffSections
                 throw new InvalidDataException("" + count);
             }
             uint[] values = new uint[count];
-            for (int i = 0; (i < count); i++)
+            for (int i = 0; i < count; i++)
             {
                 values[i] = reader.ReadUInt32();
             }
@@ -82,14 +82,7 @@ namespace UffTool.UffSections
         {
             get
             {
-                object[] parts = new object[6];
-                parts[0] = sectionType;
-                parts[1] = "";
-                parts[2] = GroupIndex;
-                parts[3] = "";
-                parts[4] = ParamIndex;
-                parts[5] = "";
-                return string.Concat(parts);
+                return string.Concat(sectionType, GroupIndex, ParamIndex);
             }
         }
 
@@ -98,13 +91,7 @@ namespace UffTool.UffSections
         {
             get
             {
-                string[] parts = new string[5];
-                parts[0] = BuildHeaderInfo();
-                parts[1] = Environment.NewLine;
-                parts[2] = "";
-                parts[3] = Environment.NewLine;
-                parts[4] = BuildDataInfo();
-                return string.Concat(parts);
+                return BuildHeaderInfo() + Environment.NewLine + Environment.NewLine + BuildDataInfo();
             }
         }
 
@@ -123,20 +110,13 @@ namespace UffTool.UffSections
 
         private string BuildHeaderInfo()
         {
-            object[] parts = new object[5];
-            parts[0] = "";
-            parts[1] = UffSource;
-            parts[2] = Environment.NewLine;
-            parts[3] = "";
-            parts[4] = Type;
-            return string.Concat(parts);
+            return string.Concat(UffSource, Environment.NewLine, Type);
         }
 
         private string BuildDataInfo()
         {
             string result = "";
-            eEntryType entryType = Type;
-            switch (entryType)
+            switch (Type)
             {
                 case eEntryType.Type_uint32:
                     result = DataUInt32.Aggregate(result, delegate (string text, uint value)
@@ -197,7 +177,7 @@ namespace UffTool.UffSections
                     }
                     return;
                 default:
-                    throw new NotSupportedException("" + entryType + "");
+                    throw new NotSupportedException("" + entryType);
             }
         }
 
@@ -220,9 +200,9 @@ namespace UffTool.UffSections
             header[0] = (uint)(ParamIndex | GroupIndex << 8 | (byte)Type << 16 | UffSource << 24);
             if (IsUnsigned)
             {
-                size = (size + DataUInt32.Count);
+                size = size + DataUInt32.Count;
                 ClientData = new uint[size];
-                header[1] = ((uint)(DataUInt32.Count));
+                header[1] = (uint)DataUInt32.Count;
                 foreach (uint value in header)
                 {
                     ClientData[index++] = value;
@@ -234,9 +214,9 @@ namespace UffTool.UffSections
             }
             else
             {
-                size = (size + DataInt32.Count);
+                size = size + DataInt32.Count;
                 ClientData = new uint[size];
-                header[1] = ((uint)(DataInt32.Count));
+                header[1] = (uint)DataInt32.Count;
                 foreach (uint value in header)
                 {
                     ClientData[index++] = value;
@@ -251,17 +231,17 @@ namespace UffTool.UffSections
 
         public eUffSecRetVal AddData(uint[] data)
         {
-            if ((DataUInt32 == null))
+            if (DataUInt32 == null)
             {
                 throw new Exception("");
             }
-            int free = (497 - entryCount);
+            int free = 497 - entryCount;
             int count = data.Length;
-            if ((free < count))
+            if (free < count)
             {
                 return eUffSecRetVal.SectionFull;
             }
-            entryCount = (entryCount + count);
+            entryCount = entryCount + count;
             foreach (uint value in data)
             {
                 DataUInt32.Enqueue(value);
@@ -271,12 +251,12 @@ namespace UffTool.UffSections
 
         public eUffSecRetVal AddData(uint data)
         {
-            if ((DataUInt32 == null))
+            if (DataUInt32 == null)
             {
                 throw new Exception("");
             }
-            int free = (497 - entryCount);
-            if ((free < 1))
+            int free = 497 - entryCount;
+            if (free < 1)
             {
                 return eUffSecRetVal.SectionFull;
             }
@@ -287,17 +267,17 @@ namespace UffTool.UffSections
 
         public eUffSecRetVal AddData(int[] data)
         {
-            if ((DataInt32 == null))
+            if (DataInt32 == null)
             {
                 throw new Exception("");
             }
-            int free = (497 - entryCount);
+            int free = 497 - entryCount;
             int count = data.Length;
-            if ((free < count))
+            if (free < count)
             {
                 return eUffSecRetVal.SectionFull;
             }
-            entryCount = (entryCount + count);
+            entryCount = entryCount + count;
             foreach (int value in data)
             {
                 DataInt32.Enqueue(value);
@@ -307,12 +287,12 @@ namespace UffTool.UffSections
 
         public eUffSecRetVal AddData(int data)
         {
-            if ((DataInt32 == null))
+            if (DataInt32 == null)
             {
                 throw new Exception("");
             }
             int free = 497 - entryCount;
-            if ((free < 1))
+            if (free < 1)
             {
                 return eUffSecRetVal.SectionFull;
             }
@@ -323,20 +303,20 @@ namespace UffTool.UffSections
 
         public eUffSecRetVal AddData(ushort[] data)
         {
-            if ((DataUInt32 == null))
+            if (DataUInt32 == null)
             {
                 throw new Exception("");
             }
-            int free = (497 - entryCount);
+            int free = 497 - entryCount;
             int count = data.Length;
-            if ((free < count))
+            if (free < count)
             {
                 return eUffSecRetVal.SectionFull;
             }
-            entryCount = (entryCount + count);
+            entryCount = entryCount + count;
             foreach (ushort value in data)
             {
-                uint shifted = (((uint)(value)) << 16);
+                uint shifted = (uint)value << 16;
                 DataUInt32.Enqueue(shifted);
             }
             return eUffSecRetVal.Ok;
@@ -344,37 +324,37 @@ namespace UffTool.UffSections
 
         public eUffSecRetVal AddData(ushort data)
         {
-            if ((DataUInt32 == null))
+            if (DataUInt32 == null)
             {
                 throw new Exception("");
             }
-            int free = (497 - entryCount);
-            if ((free < 1))
+            int free = 497 - entryCount;
+            if (free < 1)
             {
                 return eUffSecRetVal.SectionFull;
             }
             entryCount++;
-            uint shifted = (((uint)(data)) << 16);
+            uint shifted = (uint)data << 16;
             DataUInt32.Enqueue(shifted);
             return eUffSecRetVal.Ok;
         }
 
         public eUffSecRetVal AddData(short[] data)
         {
-            if ((DataInt32 == null))
+            if (DataInt32 == null)
             {
                 throw new Exception("");
             }
-            int free = (497 - entryCount);
+            int free = 497 - entryCount;
             int count = data.Length;
-            if ((free < count))
+            if (free < count)
             {
                 return eUffSecRetVal.SectionFull;
             }
-            entryCount = (entryCount + count);
+            entryCount = entryCount + count;
             foreach (short value in data)
             {
-                int shifted = (((int)(value)) << 16);
+                int shifted = value << 16;
                 DataInt32.Enqueue(shifted);
             }
             return eUffSecRetVal.Ok;
@@ -382,17 +362,17 @@ namespace UffTool.UffSections
 
         public eUffSecRetVal AddData(short data)
         {
-            if ((DataInt32 == null))
+            if (DataInt32 == null)
             {
                 throw new Exception("");
             }
-            int free = (497 - entryCount);
-            if ((free < 1))
+            int free = 497 - entryCount;
+            if (free < 1)
             {
                 return eUffSecRetVal.SectionFull;
             }
             entryCount++;
-            int shifted = (((int)(data)) << 16);
+            int shifted = data << 16;
             DataInt32.Enqueue(shifted);
             return eUffSecRetVal.Ok;
         }
