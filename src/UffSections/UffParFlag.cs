@@ -128,7 +128,7 @@ namespace UffTool.UffSections
 
             // the first item holds the attribute, the first group id and the number of items
             ClientData = new uint[1 + numItems];
-            ClientData[0] = (byte)(int)Attribute;
+            ClientData[0] = (byte)Attribute;
             ClientData[0] |= (uint)(GroupIds.Min() << 8);
             ClientData[0] |= (uint)(numItems << 16);
 
@@ -169,7 +169,7 @@ namespace UffTool.UffSections
         /// <returns></returns>
         byte GetPartPartnerCount()
         {
-            byte prtrsCnt = 1;
+            byte partnerCount = 1;
 
             try
             {
@@ -183,9 +183,9 @@ namespace UffTool.UffSections
 
                     if (maxIdx - minIdx >= 32)
                     {
-                        prtrsCnt = (byte)(maxIdx / 32);
+                        partnerCount = (byte)(maxIdx / 32);
                         if (maxIdx % 32 != 0)
-                            prtrsCnt++;
+                            partnerCount++;
                     }
                 }
                 else
@@ -196,9 +196,9 @@ namespace UffTool.UffSections
                     if (ParamIds.Count == 1 && maxIdx <= 32 && minIdx <= 32)
                         return 1;
 
-                    prtrsCnt = (byte)(maxIdx / 32);
+                    partnerCount = (byte)(maxIdx / 32);
                     if (maxIdx % 32 != 0)
-                        prtrsCnt++;
+                        partnerCount++;
                 }
             }
             catch (Exception ex)
@@ -207,7 +207,7 @@ namespace UffTool.UffSections
                 Environment.NewLine + ex.Message);
             }
 
-            return prtrsCnt;
+            return partnerCount;
         }
 
         /// <summary>
@@ -316,16 +316,9 @@ namespace UffTool.UffSections
         {
             get
             {
-                var toDisp = new string[] {
-                   GetAttributesStr(),
-                   Environment.NewLine,
-                   "Group ids :",
-                   GetFlagIdsStr(GroupIds),
-                   "Parameter ids :",
-                   GetFlagIdsStr(ParamIds),
-                 };
-
-                return string.Concat(toDisp);
+                return GetAttributesStr() + Environment.NewLine +
+                   "Group ids :" + GetFlagIdsStr(GroupIds) +
+                   "Parameter ids :" + GetFlagIdsStr(ParamIds);
             }
         }
         /// <summary>
@@ -376,15 +369,8 @@ namespace UffTool.UffSections
         /// <returns></returns>
         string GetAttributesStr()
         {
-            var toDisp = new object[] {
-                "Attribute :",
-                Attribute,
-                Environment.NewLine,
-                "Flag section type :",
-                FlagSectType,
-            };
-
-            return string.Concat(toDisp);
+            return "Attribute :" + Attribute + Environment.NewLine +
+                "Flag section type :" + FlagSectType;
         }
 
         /// <summary>

@@ -87,10 +87,10 @@ namespace UffTool.UffSections
         /// <returns></returns>
         public override UffTreeNode GetNode()
         {
-            var uffTreeNode2 = new UffTreeNode(NodeName, "");
-            var uffTreeNode3 = new UffTreeNode("", NodeInfo);
-            uffTreeNode2.AddChildNode(uffTreeNode3);
-            return uffTreeNode2;
+            var node = new UffTreeNode(NodeName, "");
+            var infoNode = new UffTreeNode("", NodeInfo);
+            node.AddChildNode(infoNode);
+            return node;
         }
 
         /// <summary>
@@ -152,13 +152,10 @@ namespace UffTool.UffSections
 
         private void DeSerializeData()
         {
-            nodeinfo = string.Concat(new[]
-            {
-                "TemplateVersion: ", TemplateVersion.ToString(), Environment.NewLine,
-                "DateAndTime: ", DateAndTime.ToString(), Environment.NewLine,
-                "Version: ", Version.ToString(), Environment.NewLine,
-                "UserName: ", UserName
-            });
+            nodeinfo = "TemplateVersion: " + TemplateVersion + Environment.NewLine +
+                "DateAndTime: " + DateAndTime + Environment.NewLine +
+                "Version: " + Version + Environment.NewLine +
+                "UserName: " + UserName;
         }
 
         private void InitUserName(string v)

@@ -15,7 +15,7 @@ namespace UffTool.UffSections
 
         internal byte NumberOf32BitElements { get; set; }
 
-        public byte UffSource { get; set; } = (byte)0;
+        public byte UffSource { get; set; }
 
         public List<ushort> ListOfParameters { get; private set; }
 
@@ -91,11 +91,11 @@ namespace UffTool.UffSections
             int clientDataCount = 1 + NumberOf32BitElements;
             ClientData = new uint[clientDataCount];
 
-            uint rLong1 = (byte)Attribute;
-            rLong1 |= ((uint)UffSource << 24);
-            rLong1 |= ((uint)NumberOf32BitElements << 16);
-            rLong1 |= ((uint)Group << 8);
-            ClientData[0] = rLong1;
+            uint header = (byte)Attribute;
+            header |= ((uint)UffSource << 24);
+            header |= ((uint)NumberOf32BitElements << 16);
+            header |= ((uint)Group << 8);
+            ClientData[0] = header;
             byte[] bytes;
             for (int i = 0; i < NumberOf32BitElements; i++)
             {
@@ -161,8 +161,7 @@ namespace UffTool.UffSections
 
             if (ListOfParameters.Count == 0)
             {
-                parList = "";
-                return parList;
+                return "";
             }
 
             parList = "";

@@ -261,17 +261,17 @@ namespace UffTool.UffSections
         public static uint GetAsASCII5(string str)
         {
             String tmp = null;
-            uint uiRet = (uint)0;
+            uint uiRet = 0;
 
 
             if (str.Length > 5)
             {
-                tmp = (String)str.Substring(0, 5);
+                tmp = str.Substring(0, 5);
             }
             else
             {
 
-                tmp = (String)str.PadRight(5, (char)'0');
+                tmp = str.PadRight(5, '0');
             }
 
 
@@ -283,7 +283,7 @@ namespace UffTool.UffSections
 
             uiRet = uiRet << 1;
             uiRet |= 0x80000000;
-            return (uint)uiRet;
+            return uiRet;
 
         }
 
@@ -474,7 +474,7 @@ namespace UffTool.UffSections
                 else
                 {
 
-                    tmp = (String)"AddVersionInfo == null";
+                    tmp = "AddVersionInfo == null";
                 }
 
                 return tmp;
