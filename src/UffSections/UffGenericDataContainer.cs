@@ -269,40 +269,40 @@ namespace UffTool.UffSections
             {
                 foreach (string text in values.Keys)
                 {
-                    List<byte> list = Encoding.UTF8.GetBytes(text).ToList();
-                    while (list.Count % 4 != 0)
+                    List<byte> keyBytes = Encoding.UTF8.GetBytes(text).ToList();
+                    while (keyBytes.Count % 4 != 0)
                     {
-                        list.Add(0);
+                        keyBytes.Add(0);
                     }
                     b.Write((ushort)dataType);
-                    b.Write((ushort)list.Count);
+                    b.Write((ushort)keyBytes.Count);
                     switch (dataType)
                     {
                         case IDataType.U32:
                             b.Write(4);
-                            b.Write(list.ToArray());
+                            b.Write(keyBytes.ToArray());
                             b.Write((uint)Convert.ChangeType(values[text], typeof(T)));
                             break;
                         case IDataType.I32:
                             b.Write(4);
-                            b.Write(list.ToArray());
+                            b.Write(keyBytes.ToArray());
                             b.Write((int)Convert.ChangeType(values[text], typeof(T)));
                             break;
                         case IDataType.FLOAT:
                             b.Write(4);
-                            b.Write(list.ToArray());
+                            b.Write(keyBytes.ToArray());
                             b.Write((float)Convert.ChangeType(values[text], typeof(T)));
                             break;
                         case IDataType.STRING:
                             {
-                                List<byte> list2 = Encoding.UTF8.GetBytes((string)Convert.ChangeType(values[text], typeof(T))).ToList();
-                                while (list2.Count % 4 != 0)
+                                List<byte> valueBytes = Encoding.UTF8.GetBytes((string)Convert.ChangeType(values[text], typeof(T))).ToList();
+                                while (valueBytes.Count % 4 != 0)
                                 {
-                                    list2.Add(0);
+                                    valueBytes.Add(0);
                                 }
-                                b.Write(list2.Count);
-                                b.Write(list.ToArray());
-                                b.Write(list2.ToArray());
+                                b.Write(valueBytes.Count);
+                                b.Write(keyBytes.ToArray());
+                                b.Write(valueBytes.ToArray());
                                 break;
                             }
                         case IDataType.LIST:
@@ -316,7 +316,7 @@ namespace UffTool.UffSections
                                     binaryWriter.Write((byte)0);
                                 }
                                 b.Write((int)memoryStream.Length);
-                                b.Write(list.ToArray());
+                                b.Write(keyBytes.ToArray());
                                 b.Write(memoryStream.ToArray());
                                 break;
                             }
