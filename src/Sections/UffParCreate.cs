@@ -152,107 +152,107 @@ namespace UffTool.Sections
                     // Params inside
                     case eElementType.GenInt:
 
-                        GenInt GENINT = new GenInt();
-                        GENINT.DeSerialize(reader);
-                        Params.Add(GENINT);
+                        GenInt genInt = new GenInt();
+                        genInt.DeSerialize(reader);
+                        Params.Add(genInt);
                         break;
                     case eElementType.FloatingPoint:
 
-                        FloatingPoint FLOTP = new FloatingPoint();
-                        FLOTP.DeSerialize(reader);
-                        Params.Add(FLOTP);
+                        FloatingPoint floatingPoint = new FloatingPoint();
+                        floatingPoint.DeSerialize(reader);
+                        Params.Add(floatingPoint);
                         break;
                     case eElementType.VirtualReal:
 
-                        VirtualReal VIRTREAL = new VirtualReal();
-                        VIRTREAL.DeSerialize(reader);
-                        Params.Add(VIRTREAL);
+                        VirtualReal virtualReal = new VirtualReal();
+                        virtualReal.DeSerialize(reader);
+                        Params.Add(virtualReal);
                         break;
                     case eElementType.Par16Bit:
 
-                        Par16Bit PARBIT = new Par16Bit();
-                        PARBIT.DeSerialize(reader);
-                        Params.Add(PARBIT);
+                        Par16Bit par16Bit = new Par16Bit();
+                        par16Bit.DeSerialize(reader);
+                        Params.Add(par16Bit);
                         break;
                     case eElementType.PackedBool:
 
-                        PackedBool PACKBOL = new PackedBool();
-                        PACKBOL.DeSerialize(reader);
-                        Params.Add(PACKBOL);
+                        PackedBool packedBool = new PackedBool();
+                        packedBool.DeSerialize(reader);
+                        Params.Add(packedBool);
                         break;
                     case eElementType.VirtualReal16:
                         
-                        VirtualReal16 VIRTREAL16 = new VirtualReal16();
-                        VIRTREAL16.DeSerialize(reader);
-                        Params.Add(VIRTREAL16);                        
+                        VirtualReal16 virtualReal16 = new VirtualReal16();
+                        virtualReal16.DeSerialize(reader);
+                        Params.Add(virtualReal16);                        
                         break;
                     case eElementType.ValuePtr:
                         
-                        ValuePtr VALUE = new ValuePtr();
-                        VALUE.DeSerialize(reader);
-                        Params.Add(VALUE);                        
+                        ValuePtr valuePtr = new ValuePtr();
+                        valuePtr.DeSerialize(reader);
+                        Params.Add(valuePtr);                        
                         break;
                     case eElementType.GenIntC:
                         
-                        GenIntC GENINTC = new GenIntC();
-                        GENINTC.DeSerialize(reader);
-                        Params.Add(GENINTC);                        
+                        GenIntC genIntC = new GenIntC();
+                        genIntC.DeSerialize(reader);
+                        Params.Add(genIntC);                        
                         break;
                     case eElementType.FloatingPointC:
                         
-                        FloatingPointC FLOTPC = new FloatingPointC();
-                        FLOTPC.DeSerialize(reader);
-                        Params.Add(FLOTPC);                        
+                        FloatingPointC floatingPointC = new FloatingPointC();
+                        floatingPointC.DeSerialize(reader);
+                        Params.Add(floatingPointC);                        
                         break;
                     case eElementType.VirtualRealC:
 
-                        VirtualRealC VIRTREALC = new VirtualRealC();
-                        VIRTREALC.DeSerialize(reader);
-                        Params.Add(VIRTREALC);                        
+                        VirtualRealC virtualRealC = new VirtualRealC();
+                        virtualRealC.DeSerialize(reader);
+                        Params.Add(virtualRealC);                        
                         break;
                     case eElementType.Par16BitC:
                         
-                        Par16BitC PAR16BITC = new Par16BitC();
-                        PAR16BITC.DeSerialize(reader);
-                        Params.Add(PAR16BITC);                        
+                        Par16BitC par16BitC = new Par16BitC();
+                        par16BitC.DeSerialize(reader);
+                        Params.Add(par16BitC);                        
                         break;
                     case eElementType.BitPtr:
 
-                        BitPtr BITPTR = new BitPtr();
-                        BITPTR.DeSerialize(reader);
-                        Params.Add(BITPTR);                        
+                        BitPtr bitPtr = new BitPtr();
+                        bitPtr.DeSerialize(reader);
+                        Params.Add(bitPtr);                        
                         break;
                     case eElementType.Raw32:
 
-                         Raw32 RAW32 = new Raw32();
-                         RAW32.DeSerialize(reader);
-                         Params.Add(RAW32);                         
+                         Raw32 raw32 = new Raw32();
+                         raw32.DeSerialize(reader);
+                         Params.Add(raw32);                         
                         break;
                     case eElementType.Raw16:
 
-                        Raw16 RAW16 = new Raw16();
-                        RAW16.DeSerialize(reader);
-                        Params.Add(RAW16);                        
+                        Raw16 raw16 = new Raw16();
+                        raw16.DeSerialize(reader);
+                        Params.Add(raw16);                        
                         break;
                     
                     // Lists inside
                     case eElementType.List16:
-                        List16 LIST16 = new List16();
+                        List16 list16 = new List16();
 
-                        LIST16.DeSerialize(reader);
-                        Lists.Add(LIST16);                        
+                        list16.DeSerialize(reader);
+                        Lists.Add(list16);                        
                         break;
                     case eElementType.List32:
 
-                        List32 LIST32 = new List32();
-                        LIST32.DeSerialize(reader);
-                        Lists.Add(LIST32);                        
+                        List32 list32 = new List32();
+                        list32.DeSerialize(reader);
+                        Lists.Add(list32);                        
                         break;
                     case eElementType.ListFw:
 
-                        ListFw ForList = new ListFw();
-                        ForList.DeSerialize(reader);
-                        Lists.Add(ForList);                        
+                        ListFw listFw = new ListFw();
+                        listFw.DeSerialize(reader);
+                        Lists.Add(listFw);                        
                         break;
                     
                     // Hooks inside
