@@ -1,7 +1,7 @@
 namespace UffTool.UffSections
 {
     /// <summary>
-    /// Type of an application event (3 bits).
+    /// Type of an application event (4 bits).
     /// </summary>
     public enum EventType
     {

@@ -179,8 +179,8 @@ namespace UffTool.UffSections
 
         public EventType Type
         {
-            get { return (EventType)Globals.GetBits(_data[0], 0, 3); }
-            set { _data[0] |= (ushort)value; }
+            get { return (EventType)Globals.GetBits(_data[0], 0, 4); }
+            set { _data[0] = (ushort)(_data[0] & ~15 | (int)value); }
         }
 
         public bool PermanentFault
@@ -189,9 +189,9 @@ namespace UffTool.UffSections
             set
             {
                 if (value)
-                    _data[0] += (16);
+                    _data[0] |= 16;
                 else
-                    _data[0] -= (16);
+                    _data[0] &= 0xFFEF;
             }
         }
 

@@ -243,8 +243,6 @@ namespace UffTool.UffSections
             IEnumerable<PreDefElem> tempList;
             var newElement = new { elemType, elemData, elemData2 };
 
-            listEntryCounter += listEntries;
-
             tempList = Elements.Where(e => e.ElementType.Equals(newElement.elemType) &&
                 e.ElemData.Equals(newElement.elemData) &&
                 e.ElemData2.Equals(newElement.elemData2));
@@ -273,6 +271,7 @@ namespace UffTool.UffSections
 
             }
 
+            listEntryCounter += listEntries;
             return eUffSecRetVal.Ok;
         }
 

@@ -44,7 +44,7 @@ namespace UffTool.UffSections
 			}
 			set
 			{
-				ProcessorTypeRev = value;
+				ProcessorTypeRev = (ProcessorTypeRev & ~0xffff) | (ushort)value;
 			}
 		}
 
@@ -56,7 +56,7 @@ namespace UffTool.UffSections
 			}
 			set
 			{
-				ProcessorTypeRev = ProcessorTypeRev | (value << 16);
+				ProcessorTypeRev = (ProcessorTypeRev & 0xffff) | (value << 16);
 			}
 		}
 

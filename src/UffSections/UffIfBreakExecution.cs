@@ -33,6 +33,7 @@ namespace UffTool.UffSections
             }
             set
             {
+                ParameterAndGroup &= 0xFFFFFF00;
                 ParameterAndGroup |= value;
             }
         }
@@ -46,6 +47,7 @@ namespace UffTool.UffSections
             }
             set
             {
+                ParameterAndGroup &= 0xFFFF00FF;
                 ParameterAndGroup |= ((UInt32)value << 8);
             }
         }
@@ -54,7 +56,7 @@ namespace UffTool.UffSections
         public CompFunc ComparisonFunc
         {
             get { return (CompFunc)(ParameterAndGroup >> 16); }
-            set { ParameterAndGroup |= ((UInt32)value << 16); }
+            set { ParameterAndGroup = (ParameterAndGroup & 0xFFFF) | ((UInt32)value << 16); }
         }
 
         

@@ -183,8 +183,8 @@ namespace UffTool.UffSections
 
                     if (maxIdx - minIdx >= 32)
                     {
-                        partnerCount = (byte)(maxIdx / 32);
-                        if (maxIdx % 32 != 0)
+                        partnerCount = (byte)((maxIdx - minIdx + 1) / 32);
+                        if ((maxIdx - minIdx + 1) % 32 != 0)
                             partnerCount++;
                     }
                 }

@@ -101,7 +101,7 @@ namespace UffTool.UffSections
                 int[] setsInFile = new int[1];
 
                 viewSetIndexBitfield.CopyTo(setsInFile, 0);
-                setsInFile[0] >>= 1;
+                setsInFile[0] >>>= 1;
                 if ((fileApplicationType == FileApplicationType.MenuSetFile) && (visibilityLevel == FileLevel.FirmwareFile))
                 {
                     // default value if no set activated
@@ -180,7 +180,7 @@ namespace UffTool.UffSections
             numberOfDefinitions = (byte)(fieldBuffer & 0xFF);
             // section information
             visibilityLevel =  (FileLevel)((fieldBuffer >> 8) & 0x03);
-            fileApplicationType = (FileApplicationType)((fieldBuffer >> 10) & 0xFF);
+            fileApplicationType = (FileApplicationType)((fieldBuffer >> 10) & 0x03);
             viewSetIndexBitfield = new BitArray(new Int32[1] { reader.ReadInt32() << 1 });
             activeSet1IndexBitset = new BitArray(new Int32[1] { reader.ReadInt32() });
             activeSet2MacroIndexBitset = new BitArray(new Int32[1] { reader.ReadInt32() });
@@ -354,7 +354,7 @@ namespace UffTool.UffSections
             public List<UInt32> ToList()
             {
                 return new List<UInt32>() {
-                    ((uint)SetNumber << 24)|PassCode,
+                    ((uint)SetNumber << 24)|(PassCode & 0xFFFFFF),
                     MoveFromSets
                 };
             }

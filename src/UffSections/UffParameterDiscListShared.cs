@@ -154,6 +154,7 @@ namespace UffTool.UffSections
                 DataUInt32.Add(reader.ReadUInt32());
                 count++;
             }
+            entryCount = paramCount + dataCount;
             setClientData();
             base.DeSerialize(reader);
         }

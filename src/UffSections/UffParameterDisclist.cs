@@ -66,6 +66,7 @@ namespace UffTool.UffSections
             {
                 throw new InvalidDataException("" + count);
             }
+            entryCount = (int)count;
             uint[] values = new uint[count];
             for (int i = 0; i < count; i++)
             {

@@ -120,6 +120,7 @@ namespace UffTool.UffSections
                 {
                     ParameterData.Remove(obj);
                     ParameterHeader.NumberOfParameters--;
+                    SectionLength = GetClientDataLen() + 1;
                     return true;
                 }
             }
@@ -335,6 +336,7 @@ namespace UffTool.UffSections
                 ParameterTmp = new ParameterStoreData(index, group, dataType, paramSrc, data, unit, displayForm);
                 ParameterList.Add(ParameterTmp);
             }
+            SectionLength = GetClientDataLen() + 1;
 
             // Set the client data
             SetBaseData();

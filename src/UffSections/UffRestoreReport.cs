@@ -171,7 +171,7 @@ namespace UffTool.UffSections
         /// <returns>Return success or failure</returns>
         public eUffSecRetVal AddData(int data)
         {
-            int dataItemsLeft = (497 - totalDataSize);
+            int dataItemsLeft = Math.Min(497 - totalDataSize, byte.MaxValue - Header.DataCount);
 
             if (dataItemsLeft < 1)
                 return eUffSecRetVal.SectionFull;
@@ -193,7 +193,7 @@ namespace UffTool.UffSections
         /// <returns>Return success or failure</returns>
         public eUffSecRetVal AddData(int[] data)
         {
-            int dataItemsLeft = (497 - totalDataSize);
+            int dataItemsLeft = Math.Min(497 - totalDataSize, byte.MaxValue - Header.DataCount);
 
             if (dataItemsLeft < data.Length)
                 return eUffSecRetVal.SectionFull;

@@ -45,7 +45,7 @@ namespace UffTool.Tests
             Assert.False(store.RemoveParameterFromBackup(4, 3));
             Assert.Equal(1u, ((UffParameterStoreSection)UffFiles.RoundTrip(store)[0]).ParameterData.Single().Data);
 
-            for (int i = 2; i < 248; i++)
+            for (int i = 2; i < 249; i++)
             {
                 Assert.Equal(eUffSecRetVal.Ok, store.AddData(1, 1, ValueDataType.VT_UCHAR, 0, 0u, 0, 0));
             }

@@ -55,6 +55,7 @@ namespace UffTool.UffSections
             {
                 BytesReader(reader);
             }
+            usedSize = GetSize();
         }
 
         void BytesReader(BinaryReader b)
@@ -74,7 +75,7 @@ namespace UffTool.UffSections
                 name[i] = b.ReadInt16();
                 if (name[i] != 0)
                 {
-                    text += Char.ConvertFromUtf32(name[i]);
+                    text += (char)name[i];
                 }
             }
             entries.Add(name);
@@ -87,7 +88,7 @@ namespace UffTool.UffSections
                 version[j] = b.ReadInt16();
                 if (version[j] != 0)
                 {
-                    text += Char.ConvertFromUtf32(version[j]);
+                    text += (char)version[j];
                 }
             }
             entries.Add(version);
@@ -136,6 +137,7 @@ namespace UffTool.UffSections
             }
             entries.Add(nameData);
             entries.Add(versionData);
+            Libraries.Add(name + "_" + version);
             usedSize += size;
             Count++;
             return eUffSecRetVal.Ok;
@@ -192,6 +194,7 @@ namespace UffTool.UffSections
                 }
                 entries.Add(nameData);
                 entries.Add(versionData);
+                Libraries.Add(name + "_" + version);
                 usedSize += size;
                 Count++;
                 result = eUffSecRetVal.Ok;
@@ -261,10 +264,10 @@ namespace UffTool.UffSections
                     {
                         break;
                     }
-                    ClientData[i] = (uint)data[j];
+                    ClientData[i] = (ushort)data[j];
                     if ((j + 1) >= data.Length)
                     {
-                        ClientData[i - 1]++;
+                        ClientData[i - 1 - j / 2]++;
                     }
                     else
                     {
@@ -306,7 +309,7 @@ namespace UffTool.UffSections
 
         static int ArrayLength(short[] r)
         {
-            return r.Length;
+            return r.Length + r.Length % 2;
         }
     }
 }
