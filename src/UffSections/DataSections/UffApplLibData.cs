@@ -240,11 +240,6 @@ namespace UffTool.UffSections
             int n;
             int total = entries.Sum(ArrayLength);
             n = total / 2;
-            int remainder = total % 2;
-            if (remainder == 1)
-            {
-                n++;
-            }
             return n + entries.Count;
         }
 
@@ -256,7 +251,7 @@ namespace UffTool.UffSections
             i = 1;
             foreach (var data in entries)
             {
-                ClientData[i++] = (uint)data.Length;
+                ClientData[i++] = (uint)ArrayLength(data);
                 j = 0;
                 while (true)
                 {
@@ -265,11 +260,7 @@ namespace UffTool.UffSections
                         break;
                     }
                     ClientData[i] = (ushort)data[j];
-                    if ((j + 1) >= data.Length)
-                    {
-                        ClientData[i - 1 - j / 2]++;
-                    }
-                    else
+                    if ((j + 1) < data.Length)
                     {
                         ClientData[i] |= (uint)(data[j + 1] << 16);
                     }
